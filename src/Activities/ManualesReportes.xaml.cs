@@ -1,0 +1,72 @@
+using System;
+using Xamarin.Forms;
+using Velvozo.DataAccess;
+using System.Collections.ObjectModel;
+using Velvozo.DataGlobal;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Forms.Xaml;
+using Velvozo.Models;
+using System.Threading.Tasks;
+using Velvozo.Enums;
+
+namespace Velvozo.Activities
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ManualesReportes : ContentPage
+    {
+        public ObservableCollection<string> Items { get; set; }
+
+        PopUp_Loading loadingPage = new PopUp_Loading();
+
+        public ManualesReportes()
+        {
+            InitializeComponent();
+            // The returned task is not awaited, so the constructor finishes before the list loads
+            // and any exception from the load is not observed here.
+            GetArchivosManualesReportes();
+        }
+
+
+        private async Task GetArchivosManualesReportes()
+        {
+
+            // With no connection, the user is alerted and the load is retried after the alert
+            // closes, repeating until a check succeeds.
+            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            {
+                await Navigation.PushPopupAsync(loadingPage, true);
+
+                // Needs a selected property; the complex id comes from the globally selected
+                // property.
+                var getArchivos = await DataAccess.DataAccess.GetArchivosManualesReportes(UserDataGlobal.PropiedadSelComplete.Conjunto .Id);
+
+                LvItems.ItemsSource = getArchivos;
+
+                await Navigation.RemovePopupPageAsync(loadingPage, true);
+            }
+            else
+            {
+               await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+               GetArchivosManualesReportes();
+            }
+        }
+
+
+
+        /// <summary>
+        /// Each list item is an ArchivosConjunto; its UrlArchivo must be an absolute URI or the Uri
+        /// constructor throws.
+        /// </summary>
+        async void Handle_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        {
+            if (e.Item == null)
+                return;
+
+            var tuple = (ArchivosConjunto)e.Item;
+            Device.OpenUri(new System.Uri(tuple.UrlArchivo));
+
+            // Don't retain selections.
+            ((ListView)sender).SelectedItem = null;
+        }
+    }
+}

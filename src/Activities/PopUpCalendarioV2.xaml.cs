@@ -1,0 +1,180 @@
+using Rg.Plugins.Popup.Pages;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Rg.Plugins.Popup.Extensions;
+using XamForms.Controls;
+using Velvozo.Enums;
+using Velvozo.Models.Enums;
+using Velvozo.Models;
+using Xamarin.Forms.Xaml;
+
+namespace Velvozo.Activities
+{
+    public partial class PopUpCalendarioV2 : PopupPage
+    {
+        private InkokerCalendar InvokCalendar;
+
+        PopUp_Loading loadingPage = new PopUp_Loading();
+
+        public PopUpCalendarioV2(InkokerCalendar inkokerCalendar, ZonasComune Zona, DateTime? FechaInicio, DateTime? FechaMax, List<DateTime> DaysOcuped)
+        {
+            InitializeComponent();
+            NewMethod(inkokerCalendar, Zona, FechaInicio, FechaMax, DaysOcuped);
+        }
+
+
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            
+        }
+
+        /// <summary>
+        /// Sets the date range for the calendar, greys out restricted weekdays and occupied days,
+        /// then shows the calendar after a fixed delay.
+        /// </summary>
+        private async void NewMethod(InkokerCalendar inkokerCalendar, ZonasComune Zona, DateTime? FechaInicio, DateTime? FechaMax, List<DateTime> DaysOcuped)
+        {
+            InvokCalendar = inkokerCalendar;
+            DateTime fechaI = new DateTime();
+            DateTime fechaFi = new DateTime();
+            switch (InvokCalendar)
+            {
+                case InkokerCalendar.Fechainicio:
+                    // Starting one day back lets today stay selectable whatever the time of day;
+                    // the restricted-day scan runs from here to one year ahead.
+                    fechaI = DateTime.Now.AddDays(-1);
+                    fechaFi = DateTime.Now.AddYears(1);
+                    CelandarView.MaxDate = DateTime.Now.AddYears(1);
+                    CelandarView.MinDate = DateTime.Now.AddDays(-1);
+                    break;
+                case InkokerCalendar.FechaFin:
+                    // FechaInicio must have a value here, or .Value throws. fechaFi stays at
+                    // DateTime's default, so the do loop below runs only once and marks at most
+                    // the start date.
+                    fechaI = FechaInicio.Value;
+                    CelandarView.MinDate = FechaInicio.Value.Date;
+
+                    if (Zona.HoraCierre != null)
+                    {
+                        if (Zona.TiempoMaximoAlq != null)
+                        {
+                            CelandarView.MaxDate = FechaInicio.Value;
+                        }
+                        else if (FechaMax != null)
+                        {
+                            CelandarView.MaxDate = FechaMax.Value.Date;
+                        }
+                        else
+                        {
+                            CelandarView.MaxDate = DateTime.Now.AddYears(1);
+                        }
+                    }
+                    else if (FechaMax != null)
+                    {
+                        CelandarView.MaxDate = FechaMax.Value.Date;
+                    }
+                    else if (Zona.TiempoMaximoAlq != null)
+                    {
+                        // TiempoMaximoAlq counts hours, so 48 from a start at 10:00 gives a max
+                        // two days later at 10:00.
+                        CelandarView.MaxDate = fechaI.AddHours(Zona.TiempoMaximoAlq.Value);
+
+                    }
+                    else
+                    {
+                        CelandarView.MaxDate = DateTime.Now.AddYears(1);
+
+                    }
+
+                    break;
+                default:
+                    break;
+            }
+            var days = new List<SpecialDate>();
+
+
+            if (!string.IsNullOrEmpty(Zona.DiasRestriccion))
+            {
+                // DiasRestriccion holds comma-separated DayOfWeek numbers, Sunday 0 to Saturday 6,
+                // e.g. "0,6" greys weekends. Entries must match exactly, so spaces after commas
+                // stop a match.
+                string[] diasrestricnion = Zona.DiasRestriccion.Split(',');
+
+                do
+                {
+
+                    var DayOfWeek = ((int)fechaI.DayOfWeek);
+                    var dias = diasrestricnion.FirstOrDefault(p => p == DayOfWeek.ToString());
+
+                    if (dias != null)
+                    {
+                        days.Add(new SpecialDate(fechaI) { Selectable = false, TextColor = Color.FromHex("#d9d9d9") });
+                    }
+
+                    fechaI = fechaI.AddDays(1);
+                } while (fechaI < fechaFi);
+
+
+            }
+            // DaysOcuped must not be null, or this loop throws.
+            foreach (var item in DaysOcuped)
+            {
+
+                days.Add(new SpecialDate(item) { Selectable = false, TextColor = Color.FromHex("#d9d9d9") });
+
+
+            }
+
+            CelandarView.DateClicked += CelandarView_DateClicked;
+            CelandarView.MultiSelectDates = false;
+            CelandarView.DisableAllDates = false;
+            CelandarView.ShowNumOfMonths = 1;
+            CelandarView.EnableTitleMonthYearView = true;
+            CelandarView.StartDay = System.DayOfWeek.Monday;
+            CelandarView.SpecialDates = days;
+            CelandarView.SelectedDate = DateTime.Now;
+
+            AnimationView.IsVisible = true;
+            CelandarView.IsVisible = false;
+            // The animation covers the calendar for a fixed seven seconds, whatever the load time.
+            await Task.Delay(7000);
+            CelandarView.IsVisible = true;
+            AnimationView.IsVisible = false;
+        }
+
+        private async void OnClose(object sender, EventArgs e)
+        {
+            await Navigation.PopPopupAsync(true);
+        }
+
+        private async void CelandarView_DateClicked(object sender, DateTimeEventArgs e)
+        {
+
+
+            var selectedDates = CelandarView.SelectedDates;
+
+            switch (InvokCalendar)
+            {
+                case InkokerCalendar.Fechainicio:
+                    // The picked date goes back through the ZonasComunes singleton, and the popup
+                    // then closes on every click.
+                    ZonasComunes.Instance.SelectFechaInicio(e.DateTime);
+
+                    break;
+                case InkokerCalendar.FechaFin:
+                    ZonasComunes.Instance.SelectFechaFin(e.DateTime);
+                    break;
+                default:
+                    break;
+            }
+
+            await Navigation.PopPopupAsync(true);
+
+        }
+    }
+}

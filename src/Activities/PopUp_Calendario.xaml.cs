@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Velvozo.Models.Enums;
+
+using XamForms.Controls;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Velvozo.Activities
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PopUp_Calendario : ContentPage
+    {
+        /// <summary>
+        /// Chooses which date the calendar picks, and so its range and which screen method gets the
+        /// click.
+        /// </summary>
+        InkokerCalendar InvokCalendar;
+
+        /// <summary>
+        /// Open Calendarion Days
+        /// </summary>
+        /// <param name="inkokerCalendar"></param>
+        public PopUp_Calendario(InkokerCalendar inkokerCalendar, Models.ZonasComune Zona,DateTime? FechaInicio)
+        {
+            InitializeComponent();
+
+            InvokCalendar = inkokerCalendar;
+            // Restricted weekdays arrive as comma-separated numbers, matched to DayOfWeek values,
+            // so Sunday is 0 and Monday is 1.
+            string[] array;
+            DateTime StartDate = new DateTime();
+            DateTime EndDate = new DateTime();
+
+            switch (InvokCalendar)
+            {
+                case InkokerCalendar.Fechainicio:
+
+                    // Start picking spans from one day before now to thirty days ahead; the same
+                    // bounds drive the greying loop.
+                    StartDate = DateTime.Now.AddDays(-1);
+                    EndDate = DateTime.Now.AddDays(30);
+                    CelandarView.MaxDate = DateTime.Now.AddDays(30);
+                    CelandarView.MinDate = DateTime.Now.AddDays(-1);
+
+                    break;
+
+                case InkokerCalendar.FechaFin:
+
+                    // End picking begins at the chosen start, so FechaInicio must have a value
+                    // here or Value throws.
+                    StartDate = FechaInicio.Value;
+                    EndDate = DateTime.Now.AddDays(30);
+                    CelandarView.MinDate = FechaInicio.Value;
+                    CelandarView.MaxDate = DateTime.Now.AddDays(30);
+
+                    break;
+            }
+
+            List<SpecialDate> ListSpecialDates = new List<SpecialDate>();
+
+            // Add Day Restrictions
+            if (!string.IsNullOrEmpty(Zona.DiasRestriccion))
+            {
+                array = Zona.DiasRestriccion.Split(',');
+
+                // Walks every day in the range and greys out restricted weekdays; runs at least
+                // once even if StartDate is not before EndDate.
+                do
+                {
+                    int counter = (int)StartDate.DayOfWeek;
+
+                    // Compares as strings, so an entry with spaces such as " 3" never matches.
+                    if (array.FirstOrDefault(p => p == counter.ToString()) != null)
+                    {
+                        SpecialDate SpecialDt = new SpecialDate(StartDate);
+                        // Restricted days cannot be clicked, so DateClicked never reports them.
+                        SpecialDt.Selectable = false;
+                        SpecialDt.TextColor = Color.FromHex("#d9d9d9");
+                        ListSpecialDates.Add(SpecialDt);
+                    }
+
+                    StartDate = StartDate.AddDays(1);
+                } while (StartDate < EndDate);
+            }
+
+            // Set CalendarObject
+            CelandarView.DateClicked += CelandarView_DateClicked;
+            CelandarView.MultiSelectDates = false;
+            CelandarView.DisableAllDates = false;
+            CelandarView.ShowNumOfMonths = 1;
+            CelandarView.EnableTitleMonthYearView = true;
+            CelandarView.StartDay = DayOfWeek.Monday;
+            CelandarView.SpecialDates = ListSpecialDates;
+        }
+
+        /// <summary>
+        /// Calendar DateClicked
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private async void CelandarView_DateClicked(object sender, DateTimeEventArgs e)
+        {
+            switch (InvokCalendar)
+            {
+                case InkokerCalendar.Fechainicio:
+
+                    // Hands the date back to the reservation screen's shared instance, then closes
+                    // this modal.
+                    ZonasComunes.Instance.SelectFechaInicio(e.DateTime);
+
+                    await Navigation.PopModalAsync();
+                    break;
+
+                case InkokerCalendar.FechaFin:
+
+                    ZonasComunes.Instance.SelectFechaFin(e.DateTime);
+
+                    await Navigation.PopModalAsync();
+                    break;
+            }
+        }
+    }
+}

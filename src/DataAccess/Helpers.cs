@@ -1,0 +1,9 @@
+namespace Velvozo.DataAccess
+{
+    class Helpers
+    {
+        public Helpers()
+        {
+        }
+    }
+}

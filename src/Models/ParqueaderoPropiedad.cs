@@ -1,0 +1,11 @@
+using System;
+
+namespace Velvozo.Models
+{
+    public class ParqueaderoPropiedad
+    {
+        public Int64 Id { get; set; }
+        public Int64 IdPropiedad { get; set; }
+        public String Nombre { get; set; }
+    }
+}
