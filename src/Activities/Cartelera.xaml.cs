@@ -1,6 +1,5 @@
 using Velvozo.DataGlobal;
 using Velvozo.Helpers;
-using Velvozo.InterfacesVelvozo;
 using Velvozo.Models;
 using Velvozo.Models.CustomModels;
 using Velvozo.Models.Enums;

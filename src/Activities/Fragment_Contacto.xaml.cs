@@ -1,4 +1,4 @@
-using Velvozo.Helpers;
+using Velvozo.DependecyServices;
 using Plugin.Messaging;
 using System;
 using Xamarin.Forms;

@@ -4,9 +4,7 @@ using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Messaging;
-using Velvozo.Views;
 using Velvozo.DataAccess;
-using Velvozo.ServiceModels;
 using Velvozo.Models.Enums;
 using Velvozo.Models;
 using Velvozo.Helpers;
@@ -89,7 +87,7 @@ namespace Velvozo.Activities
 
                 if (TaskCall.CanMakePhoneCall)
                 {
-                    TaskCall.MakePhoneCall(((Directorio)e.SelectedItem).Telefono);
+                    TaskCall.MakePhoneCall(((Velvozo.Models.Directorio)e.SelectedItem).Telefono);
                 }
 
                 // Clearing the selection lets the same entry be tapped again; this re-raises

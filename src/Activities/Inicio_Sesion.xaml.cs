@@ -6,7 +6,6 @@ using Velvozo.Models;
 using Velvozo.Models.Validation;
 using FluentValidation.Results;
 using Newtonsoft.Json;
-using Plugin.Permissions.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Forms;

@@ -7,7 +7,6 @@ using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms.Xaml;
 using Velvozo.Models;
 using System.Threading.Tasks;
-using Velvozo.Enums;
 
 namespace Velvozo.Activities
 {

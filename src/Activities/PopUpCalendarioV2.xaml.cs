@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Extensions;
 using XamForms.Controls;
-using Velvozo.Enums;
 using Velvozo.Models.Enums;
 using Velvozo.Models;
 using Xamarin.Forms.Xaml;

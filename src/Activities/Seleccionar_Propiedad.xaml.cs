@@ -2,7 +2,6 @@ using Velvozo.DataAccess;
 using Velvozo.DataGlobal;
 using Velvozo.DependecyServices;
 using Velvozo.Models.CustomModels;
-using Velvozo.Views.PopUp;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Threading.Tasks;

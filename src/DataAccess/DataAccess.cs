@@ -4,7 +4,6 @@ using System.Text;
 using Velvozo.Models;
 using Velvozo.Models.CustomModels;
 using System.Net.Http;
-using Velvozo.DocumentService;
 using System.Threading.Tasks;
 using System.Net;
 using System.IO;
@@ -15,7 +14,9 @@ namespace Velvozo.DataAccess
 {
     public class DataAccess
     {
-        public const string ApiUriObtetoProductos = "http://apiprod.example/api/{0}";
+        public static string ApiUriObtetoProductos = "http://apiprod.example/api/{0}";
+        /// <summary>The address asked to tell whether there is a connection.</summary>
+        public static string UriConexion = "http://www.google.com";
 
         public static async Task<Usuario> InicioSesion(Usuario User)
         {
@@ -193,7 +194,7 @@ namespace Velvozo.DataAccess
                 switch (response.StatusCode)
                 {
                     case HttpStatusCode.NotAcceptable:
-                    case HttpStatusCode.UnprocessableEntity:
+                    case (HttpStatusCode)422:
                         throw new HttpRequestException(content);
                     case HttpStatusCode.Created:
                     case HttpStatusCode.OK:
@@ -231,7 +232,7 @@ namespace Velvozo.DataAccess
                 {
                     case HttpStatusCode.Created:
                         return Json.FromJson<T>(content);
-                    case HttpStatusCode.UnprocessableEntity:
+                    case (HttpStatusCode)422:
                         throw new HttpRequestException(content);
                     case HttpStatusCode.Found:
                         return Json.FromJson<T>(content);
@@ -299,8 +300,8 @@ namespace Velvozo.DataAccess
         {
             try
             {
-                var client = new HttpClient { BaseAddress = new Uri("http://www.google.com") };
-                await client.GetAsync("http://www.google.com");
+                var client = new HttpClient { BaseAddress = new Uri(UriConexion) };
+                await client.GetAsync(UriConexion);
                 return true;
             }
             catch

@@ -1,0 +1,8 @@
+namespace Velvozo.Models.Enums
+{
+    public enum InvokerHoras
+    {
+        HoraInicio,
+        HoraFin
+    }
+}

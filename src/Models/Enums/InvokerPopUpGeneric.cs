@@ -1,0 +1,12 @@
+namespace Velvozo.Models.Enums
+{
+    public enum InvokerPopUpGeneric
+    {
+        QRTipo,
+        QRTema,
+        QRTorreBloque,
+        QRPiso,
+        CategoriaAnuncio,
+        FiltroCategoriasAnuncio
+    }
+}

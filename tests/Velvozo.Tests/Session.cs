@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Microsoft.AspNetCore.Builder;
+using Velvozo.DataAccess;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Velvozo.Tests
+{
+    /// <summary>A fresh backend stand-in on a free port and the app started on the phone stand-in.</summary>
+    public sealed class Session : IDisposable
+    {
+        readonly WebApplication backend;
+        readonly string properties = Path.Combine(Path.GetTempPath(), "velvozo-tests", Guid.NewGuid() + ".json");
+
+        public Phone Phone { get; private set; }
+
+        public Session()
+        {
+            backend = Api.Server.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            backend.StartAsync().Wait();
+            var root = backend.Urls.First();
+            DataAccess.DataAccess.ApiUriObtetoProductos = root + "/api/{0}";
+            DataAccess.DataAccess.UriConexion = root + "/";
+            Start();
+        }
+
+        /// <summary>Starts the app again on the same saved properties, as a new launch does.</summary>
+        public Phone Start() => Phone = Phone.Start(properties);
+
+        public string Screen => Phone.Screen;
+
+        public void SignIn(string email = "carlos@velvozo.example", string password = "clave123")
+        {
+            Phone.Type("EdTxtEmail", email);
+            Phone.Type("EdTxtContrasenia", password);
+            Phone.Toggle("SwchTAC");
+            Phone.Tap("Iniciar sesión");
+        }
+
+        /// <summary>Signs in and opens a property's home, as choosing it does behind the licence check.</summary>
+        public void Home(long idPropiedad = 1)
+        {
+            SignIn();
+            Phone.OpenProperty(idPropiedad);
+            Assert.Contains("(Principal)", Screen);
+        }
+
+        public void Dispose()
+        {
+            backend.StopAsync().Wait();
+            File.Delete(properties);
+            Assert.Empty(Phone.Errors);
+        }
+    }
+}
