@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Velvozo.Models;
@@ -31,8 +32,9 @@ namespace Api
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             if (builder.Configuration["urls"] == null)
                 builder.WebHost.UseUrls("http://127.0.0.1:5080");
-            var app = builder.Build();
             var db = JsonConvert.DeserializeObject<Datos>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            builder.Services.AddSingleton(db);
+            var app = builder.Build();
             Map(app, db);
             return app;
         }

@@ -18,6 +18,9 @@ namespace Velvozo.Tests
 
         public Phone Phone { get; private set; }
 
+        /// <summary>The backend stand-in's data.</summary>
+        public Api.Datos Data => (Api.Datos)backend.Services.GetService(typeof(Api.Datos));
+
         public Session()
         {
             backend = Api.Server.Create(new[] { "--urls", "http://127.0.0.1:0" });
@@ -32,6 +35,13 @@ namespace Velvozo.Tests
         public Phone Start() => Phone = Phone.Start(properties);
 
         public string Screen => Phone.Screen;
+
+        /// <summary>Writes the saved properties as a previous run would have left them.</summary>
+        public void SaveProperties(string json)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(properties));
+            File.WriteAllText(properties, json);
+        }
 
         public void SignIn(string email = "carlos@velvozo.example", string password = "clave123")
         {
