@@ -48,6 +48,7 @@ namespace Velvozo.Activities
 
             TxtCategorias.GestureRecognizers.Add(tapGestureRecognizer);
             tapGestureRecognizer.Tapped += TapGestureRecognizerCategorias_Tapped;
+            LvItems.ItemSelected += LvItems_ItemSelected;
 
         }
 

@@ -42,6 +42,8 @@ namespace Host
             if (ui == null)
             {
                 ui = new UiThread();
+                // Blocked waits must not starve the backend and the network of threads.
+                ThreadPool.SetMinThreads(64, 64);
                 Device.PlatformServices = new Platform(ui, uri => { OpenedUris.Add(uri); Event("opened " + uri); });
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();

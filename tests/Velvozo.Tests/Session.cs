@@ -36,6 +36,13 @@ namespace Velvozo.Tests
 
         public string Screen => Phone.Screen;
 
+        /// <summary>The first line of each list row shown, joined with commas.</summary>
+        public string Rows()
+        {
+            var lines = Screen.Split('\n').Select(l => l.Trim()).ToList();
+            return string.Join(",", lines.Select((l, i) => (l, i)).Where(x => x.l.StartsWith("row ") && x.l.EndsWith(":") && x.i + 1 < lines.Count).Select(x => lines[x.i + 1]));
+        }
+
         /// <summary>Writes the saved properties as a previous run would have left them.</summary>
         public void SaveProperties(string json)
         {
