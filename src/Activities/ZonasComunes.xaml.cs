@@ -91,7 +91,7 @@ namespace Velvozo.Activities
             // before the booking is sent.
             if(NewReserva.FechaFin != DateTime.MinValue && NewReserva.FechaInicio != DateTime.MinValue)
             {
-                NewReserva.IdPropiedad = UserDataGlobal.Localusuario.Id;
+                NewReserva.IdPropiedad = UserDataGlobal.PropiedadSelComplete.Propiedad.Id;
                 NewReserva.NombrePropiedad = UserDataGlobal.PropiedadSelComplete.Propiedad.NombrePropiedad+" "+ UserDataGlobal.PropiedadSelComplete.BloqueCasa.Nombre;
                 // Minutes and seconds are cut to the whole hour because occupied slots are matched
                 // by exact equality against hour-aligned times in the slot lists.

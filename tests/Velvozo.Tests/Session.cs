@@ -59,9 +59,9 @@ namespace Velvozo.Tests
         }
 
         /// <summary>Signs in and opens a property's home, as choosing it does behind the licence check.</summary>
-        public void Home(long idPropiedad = 1)
+        public void Home(long idPropiedad = 1, string email = "carlos@velvozo.example", string password = "clave123")
         {
-            SignIn();
+            SignIn(email, password);
             Phone.OpenProperty(idPropiedad);
             Assert.Contains("(Principal)", Screen);
         }
