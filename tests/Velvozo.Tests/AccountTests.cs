@@ -74,6 +74,18 @@ namespace Velvozo.Tests
         }
 
         [Fact]
+        public void SignInWithoutConnectionSaysSoAndStays()
+        {
+            using var s = new Session();
+            Velvozo.DataAccess.DataAccess.UriConexion = "http://127.0.0.1:1/";
+            s.SignIn();
+            Assert.Contains("Sin Conexión a internet", s.Screen);
+            s.Phone.Answer("Reintentar");
+            Assert.Contains("(Inicio_Sesion)", s.Screen);
+            Assert.DoesNotContain("popup", s.Screen);
+        }
+
+        [Fact]
         public void TermsLabelOpensTheTerms()
         {
             using var s = new Session();

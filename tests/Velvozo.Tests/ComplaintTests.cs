@@ -20,7 +20,7 @@ namespace Velvozo.Tests
         {
             using var s = Open();
             Assert.Contains("label \"November 10 2026\"\n    label \"Solicitud - Parqueadero\"\n    label \"Solicito un cupo de parqueadero de visitantes\"", s.Screen);
-            Assert.Equal(1, s.Rows().Split(',').Length);
+            Assert.Single(s.Rows().Split(','));
         }
 
         [Fact]
@@ -56,7 +56,7 @@ namespace Velvozo.Tests
             Assert.Equal(2, s.Rows().Split(',').Length);
             s.Phone.Pick(1);
             s.Phone.Answer("Eliminar");
-            Assert.Equal(1, s.Rows().Split(',').Length);
+            Assert.Single(s.Rows().Split(','));
             s.Phone.Tap("Listo");
             Assert.Contains("label TxtAgregarImagen \"Agregar imagen (1)\"", s.Screen);
             s.Phone.Picture(null);
