@@ -61,6 +61,7 @@ namespace Host
             {
                 PopupNavigation.Clear();
                 dialogs.Clear();
+                ui.Errors.Clear();
                 phone.App = new App();
                 Hook(phone.App);
                 Show(phone.App.MainPage);

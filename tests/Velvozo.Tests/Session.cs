@@ -32,7 +32,12 @@ namespace Velvozo.Tests
         }
 
         /// <summary>Starts the app again on the same saved properties, as a new launch does.</summary>
-        public Phone Start() => Phone = Phone.Start(properties);
+        public Phone Start()
+        {
+            if (Phone != null)
+                Assert.Empty(Phone.Errors);
+            return Phone = Phone.Start(properties);
+        }
 
         public string Screen => Phone.Screen;
 
