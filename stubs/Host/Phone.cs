@@ -395,10 +395,11 @@ namespace Host
         /// <summary>Picks row N (from 1) of the named list, or of the top list shown.</summary>
         public string Pick(int row, string list = null) => Act(() =>
         {
+            var named = list == null ? null : Find(list, 1)?.Element;
             var groups = Groups();
             groups.Reverse();
             var view = groups.SelectMany(g => g.Item2).Select(i => i.Element).OfType<ListView>()
-                .FirstOrDefault(l => list == null || Find(list, 1)?.Element == l);
+                .FirstOrDefault(l => list == null || named == l);
             if (view == null || row < 1 || row > view.TemplatedItems.Count)
                 return "no such row";
             view.NotifyRowTapped(row - 1, view.TemplatedItems[row - 1]);
