@@ -52,9 +52,8 @@ namespace Velvozo.Activities
                     CelandarView.MinDate = DateTime.Now.AddDays(-1);
                     break;
                 case InkokerCalendar.FechaFin:
-                    // FechaInicio must have a value here, or .Value throws. fechaFi stays at
-                    // DateTime's default, so the do loop below runs only once and marks at most
-                    // the start date.
+                    // FechaInicio must have a value here, or .Value throws. The restricted-day scan
+                    // runs from the start through the last selectable day.
                     fechaI = FechaInicio.Value;
                     CelandarView.MinDate = FechaInicio.Value.Date;
 
@@ -89,6 +88,7 @@ namespace Velvozo.Activities
                         CelandarView.MaxDate = DateTime.Now.AddYears(1);
 
                     }
+                    fechaFi = CelandarView.MaxDate.Value.Date.AddDays(1);
 
                     break;
                 default:

@@ -147,8 +147,8 @@ namespace Velvozo.Activities
 
         private async Task<List<ZonasComune>> GetZonas()
         {
-            // With no connection, an alert is shown and an empty list is returned, so the zone
-            // popup opens empty.
+            // With no connection, an alert is shown and the zones are asked for again once it is
+            // dismissed.
             if (await DataAccess.DataAccess.CheckForInternetConnection())
             {
                 return await DataAccess.DataAccess.GetZonas(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
@@ -156,8 +156,7 @@ namespace Velvozo.Activities
             else
             {
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-                GetZonas();
-                return new List<ZonasComune>();
+                return await GetZonas();
             }
         }
 
@@ -308,7 +307,7 @@ namespace Velvozo.Activities
                 // Only occupations on the start date are considered here.
                 var HorasOcupadasDiaActual = OcupacionZona.Where(p => p.Fecha.Date == NewReserva.FechaInicio.Date).ToList();
                 
-                var DateMaxEvaluate = NewReserva.FechaInicio;
+                var DateMaxEvaluate = NewReserva.FechaInicio.Date;
                 if (ZonaComunSelected.HoraCierre != null)
                 {
                     // One hour is added after the closing hour, so the loop's "<" test still lists
@@ -339,10 +338,10 @@ namespace Velvozo.Activities
                     }
                     else if (ZonaComunSelected.TiempoMinimoAlq.HasValue)
                     {
-                        // Only the single hour that lies TiempoMinimoAlq hours after this slot is
-                        // checked against occupations, not every hour in between.
+                        // Every hour after this slot up to TiempoMinimoAlq hours later is checked
+                        // against occupations.
                         var HourWithminDate = HoraCiclo.AddHours(ZonaComunSelected.TiempoMinimoAlq.Value);
-                        if (HorasOcupadasDiaActual.Where(p => p.Fecha == HourWithminDate).FirstOrDefault() != null)
+                        if (HorasOcupadasDiaActual.Where(p => p.Fecha > HoraCiclo && p.Fecha <= HourWithminDate).FirstOrDefault() != null)
                         {
                             HoraAlquiler.reservado = true;
 
@@ -421,12 +420,12 @@ namespace Velvozo.Activities
         {
             if (NewReserva.FechaFin != DateTime.MinValue)
             {
-                DateTime HoraCiclo = NewReserva.FechaFin;
+                DateTime HoraCiclo = NewReserva.FechaFin.Date;
 
                 if (ZonaComunSelected.HoraApertura != null)
                     HoraCiclo = HoraCiclo.AddHours(ZonaComunSelected.HoraApertura.Value.Hour);
 
-                var DateMaxEvaluate = NewReserva.FechaFin;
+                var DateMaxEvaluate = NewReserva.FechaFin.Date;
                 if(ZonaComunSelected.HoraCierre != null)
                 {
                     // No hour is added here, so the last end slot offered is one hour before
@@ -449,7 +448,8 @@ namespace Velvozo.Activities
                     HoraAlquiler.seleccionadoFin = false;
                     HoraAlquiler.seleccionadoInicio = false;
 
-                    if (HorasOcupadasDiaActual.Where(p => p.Fecha == HoraAlquiler.hora).FirstOrDefault() != null)
+                    // An end slot is taken when an occupation lies after the start and up to it.
+                    if (HorasOcupadasDiaActual.Where(p => p.Fecha > NewReserva.FechaInicio && p.Fecha <= HoraAlquiler.hora).FirstOrDefault() != null)
                     {
                         HoraAlquiler.reservado = true;
                     }
@@ -479,6 +479,12 @@ namespace Velvozo.Activities
                             }
                         }
 
+
+                        // An end slot is rejected when it is not after the start.
+                        if (HoraCiclo <= NewReserva.FechaInicio)
+                        {
+                            HoraAlquiler.reservado = true;
+                        }
 
                         // Only free slots reach the list, and reserved ones are dropped rather
                         // than shown as disabled.

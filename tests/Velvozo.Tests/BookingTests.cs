@@ -28,10 +28,10 @@ namespace Velvozo.Tests
             return s;
         }
 
-        static void ShowCalendar(Session s)
+        static void ShowCalendar(Session s, DateTime? day = null)
         {
             Assert.True(s.Phone.WaitFor("button \">\""));
-            while (!s.Screen.Contains("label \"" + Day.ToString("MMMM yyyy") + "\""))
+            while (!s.Screen.Contains("label \"" + (day ?? Day).ToString("MMMM yyyy") + "\""))
                 s.Phone.Tap(">");
         }
 
@@ -100,6 +100,56 @@ namespace Velvozo.Tests
             s.Phone.Tap("Reservar por $60.000");
             Assert.Contains("(ZonasComunes)", s.Screen.Split('\n')[0]);
             Assert.Equal(20, s.Data.Reservas.Last().Id);
+        }
+
+        [Fact]
+        public void OfferedHoursKeepClearOfBookingsAndStayWhenAPickerIsReopened()
+        {
+            using var s = Open();
+            s.Data.Reservas.Add(new Reserva { Id = 12, IdZona = 1, IdPropiedad = 6, FechaInicio = Day.AddHours(17), FechaFin = Day.AddHours(18) });
+            s.Phone.Tap("Selecciona zona común");
+            s.Phone.Tap("Salón social");
+            s.Phone.Tap("Selecciona una fecha de Inicio");
+            ShowCalendar(s);
+            s.Phone.Tap(Day.Day.ToString());
+            s.Phone.Tap("Selecciona una hora de Inicio");
+            // 15:00 and 16:00 would hold the booking at 17:00 within their two-hour minimum.
+            const string starts = "label \"14:00\",label \"18:00\",label \"19:00\",label \"20:00\",label \"21:00\"";
+            Assert.Equal(starts, s.Rows());
+            s.Phone.Tap("14:00");
+            s.Phone.Tap("TxtHoraInicio");
+            Assert.Equal(starts, s.Rows());
+            s.Phone.Tap("14:00");
+            s.Phone.Tap("Selecciona una fecha de fin");
+            ShowCalendar(s);
+            s.Phone.Tap(Day.Day.ToString());
+            s.Phone.Tap("Selecciona una hora de fin");
+            Assert.Equal("label \"16:00\"", s.Rows());
+            s.Phone.Tap("16:00");
+            s.Phone.Tap("TxtHoraFin");
+            Assert.Equal("label \"16:00\"", s.Rows());
+        }
+
+        [Fact]
+        public void EndDateRefusesRestrictedWeekdaysAndEndHourFollowsTheStart()
+        {
+            using var s = Open();
+            s.Data.Zonas.First(z => z.Nombre == "Zona BBQ").TiempoMinimoAlq = null;
+            var friday = Enumerable.Range(1, 7).Select(d => new DateTime(Day.Year, Day.Month, d)).First(d => d.DayOfWeek == DayOfWeek.Friday);
+            s.Phone.Tap("Selecciona zona común");
+            s.Phone.Tap("Zona BBQ");
+            s.Phone.Tap("Selecciona una fecha de Inicio");
+            ShowCalendar(s, friday);
+            s.Phone.Tap(friday.Day.ToString());
+            s.Phone.Tap("Selecciona una hora de Inicio");
+            s.Phone.Tap("12:00");
+            s.Phone.Tap("Selecciona una fecha de fin");
+            ShowCalendar(s, friday);
+            Assert.Contains($"button \"{friday.AddDays(1).Day}\" (disabled)", s.Screen);
+            Assert.DoesNotContain($"button \"{friday.AddDays(3).Day}\" (disabled)", s.Screen);
+            s.Phone.Tap(friday.Day.ToString());
+            s.Phone.Tap("Selecciona una hora de fin");
+            Assert.Equal(string.Join(",", Enumerable.Range(13, 5).Select(h => $"label \"{h}:00\"")), s.Rows());
         }
     }
 }
