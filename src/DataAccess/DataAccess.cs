@@ -14,7 +14,7 @@ namespace Velvozo.DataAccess
 {
     public class DataAccess
     {
-        public static string ApiUriObtetoProductos = "http://apiprod.example/api/{0}";
+        public static string ApiUriObtetoProductos = "https://apiprod.example/api/{0}";
         /// <summary>The address asked to tell whether there is a connection.</summary>
         public static string UriConexion = "http://www.google.com";
 
@@ -158,12 +158,12 @@ namespace Velvozo.DataAccess
 
         public static async Task<List<DirectorioVecinal>> GetDirectorioVecinosFiltro(long IdConjunto,string Busqueda)
         {
-            return await GetData<List<DirectorioVecinal>>(string.Format("App/GetDirectorioVecinosFiltro?IdConjunto={0}&Busqueda={1}", IdConjunto, Busqueda));
+            return await GetData<List<DirectorioVecinal>>(string.Format("App/GetDirectorioVecinosFiltro?IdConjunto={0}&Busqueda={1}", IdConjunto, Uri.EscapeDataString(Busqueda ?? "")));
         }
 
         public static async Task<List<Directorio>> GetDirectorioAdministrativoFiltro(long IdConjunto, string Busqueda)
         {
-            return await GetData<List<Directorio>>(string.Format("App/GetDirectorioAdministrativoFiltro?IdConjunto={0}&Busqueda={1}", IdConjunto, Busqueda));
+            return await GetData<List<Directorio>>(string.Format("App/GetDirectorioAdministrativoFiltro?IdConjunto={0}&Busqueda={1}", IdConjunto, Uri.EscapeDataString(Busqueda ?? "")));
         }
 
         public static async Task<bool> AddComentarioAnuncio(AnuncioComentario Comentario)

@@ -21,7 +21,7 @@ namespace Velvozo.Models.CustomModels
         {
             get
             {
-                return Porcentaje.Value / 100;
+                return Porcentaje.GetValueOrDefault() / 100;
             }
         }
 
