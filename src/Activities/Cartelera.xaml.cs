@@ -95,6 +95,7 @@ namespace Velvozo.Activities
                     });
                     var Publicaciones = await DataAccess.DataAccess.GetCartelera(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
                     LvItems.ItemsSource = Publicaciones;
+                    TxtCategorias.Text = "Filtrar por categorias";
                     await Navigation.RemovePopupPageAsync(loadingPage, true);
                 }
                 else
@@ -109,6 +110,7 @@ namespace Velvozo.Activities
             catch (Exception e)
             {
                 Crashes.TrackError(e);
+                await Navigation.RemovePopupPageAsync(loadingPage, true);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
                 // Any failure during loading, not only a missing connection, is recorded in App
                 // Center and then answered with the same retry.
@@ -122,21 +124,29 @@ namespace Velvozo.Activities
             // The category popup is closed before the loading popup is shown, so the two are never
             // stacked.
             await Navigation.RemovePopupPageAsync(pagePopUpCategorias, true);
-            if (Categoria.Id == 0)
+            try
             {
-                await Navigation.PushPopupAsync(loadingPage, true);
-                var Publicaciones = await DataAccess.DataAccess.GetCartelera(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
-                LvItems.ItemsSource = Publicaciones;
-                TxtCategorias.Text = "Cartelera";
-                await Navigation.RemovePopupPageAsync(loadingPage, true);
+                if (Categoria.Id == 0)
+                {
+                    await Navigation.PushPopupAsync(loadingPage, true);
+                    var Publicaciones = await DataAccess.DataAccess.GetCartelera(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
+                    LvItems.ItemsSource = Publicaciones;
+                    TxtCategorias.Text = "Cartelera";
+                    await Navigation.RemovePopupPageAsync(loadingPage, true);
+                }
+                else
+                {
+                    TxtCategorias.Text = Categoria.Nombre;
+                    await Navigation.PushPopupAsync(loadingPage, true);
+                    var Publicaciones = await DataAccess.DataAccess.GetCarteleraCategopria(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, Categoria.Id);
+                    LvItems.ItemsSource = Publicaciones;
+                    await Navigation.RemovePopupPageAsync(loadingPage, true);
+                }
             }
-            else
+            catch (Exception)
             {
-                TxtCategorias.Text = Categoria.Nombre;
-                await Navigation.PushPopupAsync(loadingPage, true);
-                var Publicaciones = await DataAccess.DataAccess.GetCarteleraCategopria(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, Categoria.Id);
-                LvItems.ItemsSource = Publicaciones;
                 await Navigation.RemovePopupPageAsync(loadingPage, true);
+                await DisplayAlert("Atención", "Sin Conexión a internet", "Entendido");
             }
 
         }
@@ -151,8 +161,8 @@ namespace Velvozo.Activities
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Reloading here refreshes the board after returning from the comments page or the
-            // new-post modal.
+            // Reloading here refreshes the whole board, and resets the category filter, after
+            // returning from the comments page or the new-post modal.
             GetCategoriasYCartelera();
         }
 

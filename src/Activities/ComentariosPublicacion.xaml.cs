@@ -34,17 +34,25 @@ namespace Velvozo.Activities
             // Null or empty text is never posted; whitespace-only text still is.
             if(!string.IsNullOrEmpty(EdTxtMessage.Text))
             {
-                var result = await DataAccess.DataAccess.AddComentarioAnuncio(new AnuncioComentario()
+                bool result;
+                try
                 {
-                    Comentario = EdTxtMessage.Text,
-                    FechaPublicacion = DateTime.Now,
-                    IdAnuncio = PubSelected.Id,
-                    ImageUser = UserDataGlobal.Localusuario.Imagen,
-                    NombreUsuario = UserDataGlobal.Localusuario.Nombre + " " + UserDataGlobal.Localusuario.Apellido
+                    result = await DataAccess.DataAccess.AddComentarioAnuncio(new AnuncioComentario()
+                    {
+                        Comentario = EdTxtMessage.Text,
+                        FechaPublicacion = DateTime.Now,
+                        IdAnuncio = PubSelected.Id,
+                        ImageUser = UserDataGlobal.Localusuario.Imagen,
+                        NombreUsuario = UserDataGlobal.Localusuario.Nombre + " " + UserDataGlobal.Localusuario.Apellido
 
-                });
+                    });
+                }
+                catch (Exception)
+                {
+                    result = false;
+                }
                 // The editor is cleared and the list reloaded only when the post succeeds. On
-                // failure the text stays so the user can retry.
+                // failure, a failed request included, the text stays so the user can retry.
                 if (result)
                 {
                     EdTxtMessage.Text = "";
@@ -64,19 +72,29 @@ namespace Velvozo.Activities
         }
         public async void CargarComentarios()
         {
-            // The loading popup is pushed before the fetch and removed after the list is bound.
-            // This runs on every OnAppearing and after each successful post.
-            await Navigation.PushPopupAsync(loadingPage, true);
-            Coemntarios = await DataAccess.DataAccess.GetComentariosAnuncio(PubSelected.Id);
-            // The last comment gets visibleMarginLast so its row shows the blank BoxView, keeping
-            // it clear of the message bar that covers the bottom 9% of the list. An empty list
-            // gets no flag.
-            if(Coemntarios.LastOrDefault() != null)
+            // The loading popup is pushed before the fetch and removed after the list is bound,
+            // or before the retry alert when the fetch fails. This runs on every OnAppearing and
+            // after each successful post.
+            try
             {
-                Coemntarios.LastOrDefault().visibleMarginLast = true;
+                await Navigation.PushPopupAsync(loadingPage, true);
+                Coemntarios = await DataAccess.DataAccess.GetComentariosAnuncio(PubSelected.Id);
+                // The last comment gets visibleMarginLast so its row shows the blank BoxView, keeping
+                // it clear of the message bar that covers the bottom 9% of the list. An empty list
+                // gets no flag.
+                if(Coemntarios.LastOrDefault() != null)
+                {
+                    Coemntarios.LastOrDefault().visibleMarginLast = true;
+                }
+                MyListView.ItemsSource = Coemntarios;
+                await Navigation.RemovePopupPageAsync(loadingPage, true);
             }
-            MyListView.ItemsSource = Coemntarios;
-            await Navigation.RemovePopupPageAsync(loadingPage, true);
+            catch (Exception)
+            {
+                await Navigation.RemovePopupPageAsync(loadingPage, true);
+                await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                CargarComentarios();
+            }
         }
         void Handle_ItemTapped(object sender, ItemTappedEventArgs e)
         {

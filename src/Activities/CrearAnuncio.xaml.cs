@@ -133,19 +133,28 @@ namespace Velvozo.Activities
 
         async Task GetCategoriaAnuncios()
         {
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            try
             {
-                // The loading popup is shown only around the fetch. If the fetch throws, it is
-                // never removed.
-                await Navigation.PushPopupAsync(loadingPage);
-                CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnucncios();
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    // The loading popup is shown only around the fetch. If the fetch throws, it is
+                    // removed before the retry alert.
+                    await Navigation.PushPopupAsync(loadingPage);
+                    CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnucncios();
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                }
+                else
+                {
+                    await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                    // Each retry is started without awaiting, so the alert repeats until a connection
+                    // is found; meanwhile CategoriaAnuncios stays null.
+                    GetCategoriaAnuncios();
+                }
             }
-            else
+            catch (Exception)
             {
+                await Navigation.RemovePopupPageAsync(loadingPage);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-                // Each retry is started without awaiting, so the alert repeats until a connection
-                // is found; meanwhile CategoriaAnuncios stays null.
                 GetCategoriaAnuncios();
             }
         }
@@ -170,8 +179,8 @@ namespace Velvozo.Activities
             if (await DataAccess.DataAccess.CheckForInternetConnection())
             {
                 // Unsubscribing here blocks a second tap from starting another post while this one
-                // is still awaiting the network. It is re-added only on the validation-failure
-                // path, so after an upload or publish attempt the button stays inert.
+                // is still awaiting the network. It is re-added on the validation-failure path and
+                // after a failed upload or publish; after a published notice the page closes.
                 BtnCrear.Clicked -= BtnCrear_Clicked;
                 bool Success = true;
                 string errors = string.Empty;
@@ -211,24 +220,37 @@ namespace Velvozo.Activities
                         CelularContacto = EdTxtContacto.Text,
                     };
 
-                    if (HasImage == true)
+                    bool result;
+                    try
                     {
-                        NewAnuncio.HasImage = HasImage;
-                        // File is set only when a photo was taken or picked, and HasImage becomes
-                        // true only alongside it, so File.Path is present whenever this branch
-                        // runs.
-                        byte[] bytes = System.IO.File.ReadAllBytes(File.Path);
-                        // The upload response body is itself a JSON string, so it is deserialized
-                        // to get the bare image reference stored on the notice.
-                        NewAnuncio.Imagen = JsonConvert.DeserializeObject<string>(await DataAccess.DataAccess.UploadImage(new ByteArrayContent(bytes)));
+                        if (HasImage == true)
+                        {
+                            NewAnuncio.HasImage = HasImage;
+                            // File is set only when a photo was taken or picked, and HasImage becomes
+                            // true only alongside it, so File.Path is present whenever this branch
+                            // runs.
+                            byte[] bytes = System.IO.File.ReadAllBytes(File.Path);
+                            // The upload response body is itself a JSON string, so it is deserialized
+                            // to get the bare image reference stored on the notice.
+                            NewAnuncio.Imagen = JsonConvert.DeserializeObject<string>(await DataAccess.DataAccess.UploadImage(new ByteArrayContent(bytes)));
+                        }
+
+                        result = await DataAccess.DataAccess.PublicarAnuncio(NewAnuncio);
                     }
-                    
-                    var result = await DataAccess.DataAccess.PublicarAnuncio(NewAnuncio);
-                    // On a false result the page stays open with no message, and the button is not
-                    // re-subscribed.
+                    catch (Exception)
+                    {
+                        result = false;
+                    }
+                    // On a failed upload or publish the page stays open, with a message, and the
+                    // button is subscribed again so the user can retry.
                     if (result)
                     {
                         await Navigation.PopModalAsync();
+                    }
+                    else
+                    {
+                        BtnCrear.Clicked += BtnCrear_Clicked;
+                        await DisplayAlert("Atención", "Intentalo más tarde", "Entendido");
                     }
                 }
                 else

@@ -127,11 +127,11 @@ namespace Velvozo.Activities
                         NewQuejaSolicitud.IdConjunto = UserDataGlobal.PropiedadSelComplete.Conjunto.Id;
 
                         // The returned object replaces the local one, so the image records below
-                        // take their IdPQR from the server-assigned id. If this returns null, the
-                        // image loop dereferences it before the null check further down.
+                        // take their IdPQR from the server-assigned id. When it is null, no image is
+                        // sent and the null check further down answers.
                         NewQuejaSolicitud = await DataAccess.DataAccess.CrearQueja(NewQuejaSolicitud);
 
-                        if (ImgSelected != null && ImgSelected.Count > 0)
+                        if (NewQuejaSolicitud != null && ImgSelected != null && ImgSelected.Count > 0)
                         {
                             var FotosPQR = new List<ImagenesPQR>();
                             foreach (var img in ImgSelected)
@@ -328,9 +328,9 @@ namespace Velvozo.Activities
 
             Pisos = new List<Pisos>();
 
-            // Loop starts at 1 and stops before NumPisos, so a block with NumPisos = 5 offers
-            // floors 1 to 4; NumPisos of 1 or less leaves the list empty.
-            for (int i = 1; i < BloqueSelected.NumPisos; i++)
+            // Loop runs from 1 through NumPisos, so a block with NumPisos = 5 offers floors 1 to
+            // 5; NumPisos of 0 or less leaves the list empty.
+            for (int i = 1; i <= BloqueSelected.NumPisos; i++)
             {
                 Pisos.Add(new Pisos { Id = i, Nombre = "Piso " + i });
             }

@@ -66,35 +66,53 @@ namespace Velvozo.Activities
 
         async Task GetDirectorio()
         {
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            try
             {
-                await Navigation.PushPopupAsync(loadingPage);
-                List<Velvozo.Models.Directorio> dir = await DataAccess.DataAccess.GetDirectorio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
-                LvItems.ItemsSource = dir;
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    await Navigation.PushPopupAsync(loadingPage);
+                    List<Velvozo.Models.Directorio> dir = await DataAccess.DataAccess.GetDirectorio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
+                    LvItems.ItemsSource = dir;
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                }
+                else
+                {
+                    // The alert has a single button, so the only choice is to retry; the call repeats
+                    // until a connection is found, with no limit.
+                    await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                    // Not awaited: this call finishes while the retry runs on its own.
+                    GetDirectorio();
+                }
             }
-            else
+            catch (Exception)
             {
-                // The alert has a single button, so the only choice is to retry; the call repeats
-                // until a connection is found, with no limit.
+                await Navigation.RemovePopupPageAsync(loadingPage);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-                // Not awaited: this call finishes while the retry runs on its own.
                 GetDirectorio();
             }
         }
 
         async Task GetDirectCat(long IdCategoria)
         {
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            try
             {
-                await Navigation.PushPopupAsync(loadingPage);
-                List<Velvozo.Models.Directorio> dir = await DataAccess.DataAccess.GetDomicilio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, IdCategoria);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    await Navigation.PushPopupAsync(loadingPage);
+                    List<Velvozo.Models.Directorio> dir = await DataAccess.DataAccess.GetDomicilio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, IdCategoria);
                 
-                LvItems.ItemsSource = dir;
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                    LvItems.ItemsSource = dir;
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                }
+                else
+                {
+                    await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                    GetDirectCat(IdCategoria);
+                }
             }
-            else
+            catch (Exception)
             {
+                await Navigation.RemovePopupPageAsync(loadingPage);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
                 GetDirectCat(IdCategoria);
             }

@@ -41,24 +41,33 @@ namespace Velvozo.Activities
 
         private async Task GetCategorias()
         {
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            try
             {
-                // The loading popup is removed only after a successful fetch. If the call throws,
-                // it stays on screen.
-                await Navigation.PushPopupAsync(loadingPage);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    // The loading popup is removed after the fetch, or before the retry alert when
+                    // the call throws.
+                    await Navigation.PushPopupAsync(loadingPage);
 
-                List<CategoriaDirectorio> ListaCategorias = await DataAccess.DataAccess
-                    .GetCategoriasDomicilio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
+                    List<CategoriaDirectorio> ListaCategorias = await DataAccess.DataAccess
+                        .GetCategoriasDomicilio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
 
-                this.LvItems.ItemsSource = ListaCategorias;
+                    this.LvItems.ItemsSource = ListaCategorias;
 
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                }
+                else
+                {
+                    await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                    // Retries with no limit and no delay, only after each alert is dismissed. The call
+                    // is not awaited, so this method finishes before the retry does.
+                    GetCategorias();
+                }
             }
-            else
+            catch (Exception)
             {
+                await Navigation.RemovePopupPageAsync(loadingPage);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-                // Retries with no limit and no delay, only after each alert is dismissed. The call
-                // is not awaited, so this method finishes before the retry does.
                 GetCategorias();
             }
             

@@ -37,8 +37,8 @@ namespace Velvozo.Activities
 
         private void BuscadorItm_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Each keystroke starts a separate filtered request with no cancellation, so whichever
-            // reply arrives last sets the list.
+            // Each keystroke starts a separate filtered request with no cancellation; only the
+            // reply for the text still in the box sets the list.
             BuscarVecinosFiltro();
         }
 
@@ -46,8 +46,10 @@ namespace Velvozo.Activities
         {
             if (await DataAccess.DataAccess.CheckForInternetConnection())
             {
-                List<DirectorioVecinal> directorio = await DataAccess.DataAccess.GetDirectorioVecinosFiltro(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, BuscadorItm.Text);
-                LvItems.ItemsSource = directorio;
+                var Busqueda = BuscadorItm.Text;
+                List<DirectorioVecinal> directorio = await DataAccess.DataAccess.GetDirectorioVecinosFiltro(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, Busqueda);
+                if (Busqueda == BuscadorItm.Text)
+                    LvItems.ItemsSource = directorio;
             }
             else
             {
@@ -80,20 +82,29 @@ namespace Velvozo.Activities
 
         private async Task GetDirectorio()
         {
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            try
             {
-                // The loading popup stays up until the list is filled and is removed only on this
-                // path.
-                await Navigation.PushPopupAsync(loadingPage);
-                List<DirectorioVecinal> directorio = await DataAccess.DataAccess.GetDirectorioVecinos(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
-                LvItems.ItemsSource = directorio;
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    // The loading popup stays up until the list is filled, or until the request
+                    // fails.
+                    await Navigation.PushPopupAsync(loadingPage);
+                    List<DirectorioVecinal> directorio = await DataAccess.DataAccess.GetDirectorioVecinos(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
+                    LvItems.ItemsSource = directorio;
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                }
+                else
+                {
+                    await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                    // On failure the retry awaits the alert first, so it runs again only after the
+                    // user taps "Reintentar"; with no connection this repeats until one appears.
+                    GetDirectorio();
+                }
             }
-            else
+            catch (Exception)
             {
+                await Navigation.RemovePopupPageAsync(loadingPage);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-                // On failure the retry awaits the alert first, so it runs again only after the
-                // user taps "Reintentar"; with no connection this repeats until one appears.
                 GetDirectorio();
             }
         }

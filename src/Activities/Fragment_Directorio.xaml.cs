@@ -57,15 +57,17 @@ namespace Velvozo.Activities
 
         /// <summary>
         /// Runs on every keystroke and on the search button, so several filter requests can be in
-        /// flight and the last to finish sets the list.
+        /// flight; only the reply for the text still in the box sets the list.
         /// </summary>
         public async void BuscarDirectorioAdministrativo()
         {
 
             if (await DataAccess.DataAccess.CheckForInternetConnection())
             {
-                var item = await DataAccess.DataAccess.GetDirectorioAdministrativoFiltro(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, BuscadorItm.Text);
-                LvItems.ItemsSource = item;
+                var Busqueda = BuscadorItm.Text;
+                var item = await DataAccess.DataAccess.GetDirectorioAdministrativoFiltro(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, Busqueda);
+                if (Busqueda == BuscadorItm.Text)
+                    LvItems.ItemsSource = item;
             }
             else
             {
@@ -98,41 +100,59 @@ namespace Velvozo.Activities
 
 		private async Task GetDirectorio()
 		{
-			if (await DataAccess.DataAccess.CheckForInternetConnection())
+			try
 			{
-				// Display Pop
-				await Navigation.PushPopupAsync(loadingPage);
+				if (await DataAccess.DataAccess.CheckForInternetConnection())
+				{
+					// Display Pop
+					await Navigation.PushPopupAsync(loadingPage);
 
-				var item = await DataAccess.DataAccess.GetDirectorio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
-				LvItems.ItemsSource = item;
+					var item = await DataAccess.DataAccess.GetDirectorio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id);
+					LvItems.ItemsSource = item;
 
-				// Remove Popup
-				await Navigation.RemovePopupPageAsync(loadingPage);
+					// Remove Popup
+					await Navigation.RemovePopupPageAsync(loadingPage);
+				}
+				else
+				{
+					await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+					// Retries by calling itself without awaiting, so each dismissed alert starts
+					// another attempt until a connection is found.
+					GetDirectorio();
+				}
 			}
-			else
+			catch (Exception)
 			{
+				await Navigation.RemovePopupPageAsync(loadingPage);
 				await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-				// Retries by calling itself without awaiting, so each dismissed alert starts
-				// another attempt until a connection is found.
 				GetDirectorio();
 			}
         }
 
         private async Task GetDirectCat(long IdCategoria)
         {
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            try
             {
-                // Display Pop
-                await Navigation.PushPopupAsync(loadingPage);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    // Display Pop
+                    await Navigation.PushPopupAsync(loadingPage);
 
-                var item = await DataAccess.DataAccess.GetDomicilio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, IdCategoria);
-                LvItems.ItemsSource = item;
+                    var item = await DataAccess.DataAccess.GetDomicilio(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, IdCategoria);
+                    LvItems.ItemsSource = item;
 
-                // Remove Popup
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                    // Remove Popup
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                }
+                else
+                {
+                    await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                    GetDirectCat(IdCategoria);
+                }
             }
-            else
+            catch (Exception)
             {
+                await Navigation.RemovePopupPageAsync(loadingPage);
                 await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
                 GetDirectCat(IdCategoria);
             }

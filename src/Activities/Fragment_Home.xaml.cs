@@ -92,17 +92,20 @@ namespace Velvozo.Activities
             ImgConjunto.Source = UserDataGlobal.PropiedadSelComplete.Conjunto.Imagen;
 
             // Each row is hidden together with the separator above it, so no doubled divider lines
-            // remain.
+            // remain; a later call for a complex with an address shows the payment row again.
             if (string.IsNullOrEmpty(UserDataGlobal.PropiedadSelComplete.Conjunto.UrlPse))
             {
-                // This only ever hides the payment row; nothing here makes it visible again on a
-                // later call.
                 LayoutPagar.IsVisible = false;
                 SepPago.IsVisible = false;
             }
+            else
+            {
+                LayoutPagar.IsVisible = true;
+                SepPago.IsVisible = true;
+            }
             
 
-            // Unlike payment, this sets visibility both ways, so calling again after a property
+            // Like payment, this sets visibility both ways, so calling again after a property
             // change restores bookings once the arrears flag clears.
             if (UserDataGlobal.PropiedadSelComplete.Propiedad.EnMora)
             {

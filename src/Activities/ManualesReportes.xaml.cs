@@ -20,8 +20,8 @@ namespace Velvozo.Activities
         public ManualesReportes()
         {
             InitializeComponent();
-            // The returned task is not awaited, so the constructor finishes before the list loads
-            // and any exception from the load is not observed here.
+            // The returned task is not awaited, so the constructor finishes before the list loads;
+            // the load answers its own failures.
             GetArchivosManualesReportes();
         }
 
@@ -29,24 +29,33 @@ namespace Velvozo.Activities
         private async Task GetArchivosManualesReportes()
         {
 
-            // With no connection, the user is alerted and the load is retried after the alert
-            // closes, repeating until a check succeeds.
-            if (await DataAccess.DataAccess.CheckForInternetConnection())
+            // With no connection, or when the request fails, the user is alerted and the load is
+            // retried after the alert closes, repeating until it succeeds.
+            try
             {
-                await Navigation.PushPopupAsync(loadingPage, true);
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
+                {
+                    await Navigation.PushPopupAsync(loadingPage, true);
 
-                // Needs a selected property; the complex id comes from the globally selected
-                // property.
-                var getArchivos = await DataAccess.DataAccess.GetArchivosManualesReportes(UserDataGlobal.PropiedadSelComplete.Conjunto .Id);
+                    // Needs a selected property; the complex id comes from the globally selected
+                    // property.
+                    var getArchivos = await DataAccess.DataAccess.GetArchivosManualesReportes(UserDataGlobal.PropiedadSelComplete.Conjunto .Id);
 
-                LvItems.ItemsSource = getArchivos;
+                    LvItems.ItemsSource = getArchivos;
 
-                await Navigation.RemovePopupPageAsync(loadingPage, true);
+                    await Navigation.RemovePopupPageAsync(loadingPage, true);
+                }
+                else
+                {
+                   await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                   GetArchivosManualesReportes();
+                }
             }
-            else
+            catch (Exception)
             {
-               await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
-               GetArchivosManualesReportes();
+                await Navigation.RemovePopupPageAsync(loadingPage, true);
+                await DisplayAlert("Atención", "Sin Conexión a internet", "Reintentar");
+                GetArchivosManualesReportes();
             }
         }
 

@@ -68,11 +68,10 @@ namespace Velvozo.Activities
                     }
                     else
                     {
+                        // The loading pop-up is removed first, so the alert is not left under it.
+                        await Navigation.RemovePopupPageAsync(loadingPage);
                         //message
                         await DisplayAlert("Atención", "intenta mas tarde", "entendido");
-                        // The alert is shown over the loading pop-up, which is removed only after
-                        // the user dismisses it.
-                        await Navigation.RemovePopupPageAsync(loadingPage);
                     }
                 }
                 else

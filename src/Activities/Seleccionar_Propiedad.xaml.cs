@@ -71,9 +71,9 @@ namespace Velvozo.Activities
 
         private async void LvItems_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            await Navigation.PushPopupAsync(loadingPage);           
             if(e.SelectedItem != null)
             {
+            await Navigation.PushPopupAsync(loadingPage);
             PropiedadComplete bp = (PropiedadComplete)e.SelectedItem;
 
                 if (bp.Conjunto.Activo)

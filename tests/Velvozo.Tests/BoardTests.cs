@@ -64,10 +64,47 @@ namespace Velvozo.Tests
             s.Phone.Tap("Ventas");
             Assert.Equal("label \"Vendo bicicleta\"", s.Rows());
             Assert.Contains("label TxtCategorias \"Ventas\"", s.Screen);
+            s.Phone.Tap("comment2.png");
+            s.Phone.Back();
+            Assert.Contains("label TxtCategorias \"Filtrar por categorias\"", s.Screen);
+            Assert.Equal(3, s.Rows().Split(',').Length);
             s.Phone.Tap("TxtCategorias");
             s.Phone.Tap("Todo");
             Assert.Equal(3, s.Rows().Split(',').Length);
             Assert.DoesNotContain("popup", s.Screen);
+        }
+
+        [Fact]
+        public void BoardAndCommentsThatFailToLoadOrPostOfferARetry()
+        {
+            using var s = new Session();
+            s.Home(1);
+            s.FailRequests();
+            s.Phone.Tap("Cartelera Vecinal");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            Assert.Equal(3, s.Rows().Split(',').Length);
+
+            s.Phone.Tap("Filtrar por categorias");
+            s.FailRequests();
+            s.Phone.Tap("Ventas");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.Phone.Answer("Entendido");
+
+            s.Phone.Tap("comment2.png", 3);
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            Assert.Equal("label \"Luis Pérez\",label \"Ana Ruiz\"", s.Rows());
+            s.FailRequests();
+            s.Phone.Type("EdTxtMessage", "Me interesa");
+            s.Phone.Tap("Publicar");
+            s.AssertAlertWithoutLoading("Ocurrio un error intena mas tarde");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            s.Phone.Tap("Publicar");
+            Assert.Equal(3, s.Data.Comentarios.Count);
         }
 
         [Fact]
@@ -118,6 +155,31 @@ namespace Velvozo.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, s.Data.Fotos[post.Imagen.Split('/').Last()]);
             Assert.Contains("image \"" + post.Imagen + "\"", s.Screen);
             s.Phone.Picture(null);
+        }
+
+        [Fact]
+        public void NewPostThatFailsToLoadOrPublishCanBeTriedAgain()
+        {
+            using var s = new Session();
+            s.Home(1);
+            s.Phone.Tap("Cartelera Vecinal");
+            s.FailRequests();
+            s.Phone.Tap("ic_add_white.png");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            s.Phone.Tap("Selecciona una categoria");
+            s.Phone.Tap("Servicios");
+            s.Phone.Type("Titulo", "Vendo mesa");
+            s.Phone.Type("Descripcion", "Mesa de comedor");
+            s.FailRequests();
+            s.Phone.Tap("Crear");
+            s.AssertAlertWithoutLoading("Intentalo más tarde");
+            s.Phone.Answer("Entendido");
+            s.FailRequests(false);
+            s.Phone.Tap("Crear");
+            Assert.Contains("(Cartelera)", s.Screen);
+            Assert.StartsWith("label \"Vendo mesa\"", s.Rows());
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Linq;
 using Host;
 using Plugin.Messaging;
+using Velvozo.Models;
 using Xunit;
 
 namespace Velvozo.Tests
@@ -21,6 +22,45 @@ namespace Velvozo.Tests
             Assert.Equal("label \"Pizzería Napoli\",label \"Sushi Go\"", s.Rows());
             s.Phone.Tap("Sushi Go");
             Assert.Equal("6013330002", PhoneCallTask.Numbers.Last());
+        }
+
+        [Fact]
+        public void DeliveriesThatFailToLoadOfferARetry()
+        {
+            using var s = new Session();
+            s.Home(1);
+            s.FailRequests();
+            s.Phone.Tap("Domicilios");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            s.FailRequests();
+            s.Phone.Tap("Restaurantes");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            Assert.Equal("label \"Pizzería Napoli\",label \"Sushi Go\"", s.Rows());
+        }
+
+        [Fact]
+        public void DirectoryAndManualsThatFailToLoadOfferARetry()
+        {
+            using var s = new Session();
+            s.Home(1);
+            s.FailRequests();
+            s.Phone.Tap("Directorio");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            s.Phone.Answer("Reintentar");
+            Assert.Equal("label \"Administración\",label \"Portería\"", s.Rows());
+            s.Phone.Back();
+            s.FailRequests();
+            s.Phone.Tap("Manuales y Reporte");
+            s.AssertAlertWithoutLoading("Sin Conexión a internet");
+            s.FailRequests(false);
+            s.Phone.Answer("Reintentar");
+            Assert.Equal(2, s.Rows().Split(',').Length);
         }
 
         [Fact]
@@ -83,6 +123,11 @@ namespace Velvozo.Tests
             Assert.Equal(2, s.Data.Votos.Last().IdRespuesta);
             s.Phone.Tap("Cerrar");
             Assert.Contains("label \"Votantes 2\"", s.Screen);
+            s.Phone.Pick(2);
+            s.Data.Votos.Add(new Votos { Id = 9, IdEncuesta = 2, IdRespuesta = 3, IdPropiedad = 1, IdUsuario = 3 });
+            s.Phone.Tap("Gris");
+            s.AssertAlertWithoutLoading("intenta mas tarde");
+            s.Phone.Answer("entendido");
         }
     }
 }

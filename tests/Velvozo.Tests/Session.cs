@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Host;
 using Microsoft.AspNetCore.Builder;
 using Velvozo.DataAccess;
@@ -14,6 +16,7 @@ namespace Velvozo.Tests
     public sealed class Session : IDisposable
     {
         readonly WebApplication backend;
+        readonly string api;
         readonly string properties = Path.Combine(Path.GetTempPath(), "velvozo-tests", Guid.NewGuid() + ".json");
 
         public Phone Phone { get; private set; }
@@ -26,9 +29,27 @@ namespace Velvozo.Tests
             backend = Api.Server.Create(new[] { "--urls", "http://127.0.0.1:0" });
             backend.StartAsync().Wait();
             var root = backend.Urls.First();
-            DataAccess.DataAccess.ApiUriObtetoProductos = root + "/api/{0}";
+            DataAccess.DataAccess.ApiUriObtetoProductos = api = root + "/api/{0}";
             DataAccess.DataAccess.UriConexion = root + "/";
             Start();
+        }
+
+        /// <summary>Makes the backend's requests fail after the connection check passes (a port where
+        /// nothing listens), or points them back at the backend.</summary>
+        public void FailRequests(bool fail = true)
+        {
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            var port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            DataAccess.DataAccess.ApiUriObtetoProductos = fail ? $"http://127.0.0.1:{port}/api/{{0}}" : api;
+        }
+
+        /// <summary>Asserts that the retry alert is shown with no loading popup left over it or under it.</summary>
+        public void AssertAlertWithoutLoading(string message)
+        {
+            Assert.Contains("--- alert ---\nAtención\n" + message, Screen);
+            Assert.DoesNotContain("PopUp_Loading", Screen);
         }
 
         /// <summary>Starts the app again on the same saved properties, as a new launch does.</summary>
