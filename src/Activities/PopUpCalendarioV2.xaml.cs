@@ -14,14 +14,14 @@ namespace Velvozo.Activities
 {
     public partial class PopUpCalendarioV2 : PopupPage
     {
-        private InkokerCalendar InvokCalendar;
+        private InvokerCalendar InvokCalendar;
 
         PopUp_Loading loadingPage = new PopUp_Loading();
 
-        public PopUpCalendarioV2(InkokerCalendar inkokerCalendar, ZonasComune Zona, DateTime? FechaInicio, DateTime? FechaMax, List<DateTime> DaysOcuped)
+        public PopUpCalendarioV2(InvokerCalendar invokerCalendar, ZonasComune Zona, DateTime? FechaInicio, DateTime? FechaMax, List<DateTime> DaysOcuped)
         {
             InitializeComponent();
-            NewMethod(inkokerCalendar, Zona, FechaInicio, FechaMax, DaysOcuped);
+            ConfigurarCalendario(invokerCalendar, Zona, FechaInicio, FechaMax, DaysOcuped);
         }
 
 
@@ -36,14 +36,14 @@ namespace Velvozo.Activities
         /// Sets the date range for the calendar, greys out restricted weekdays and occupied days,
         /// then shows the calendar after a fixed delay.
         /// </summary>
-        private async void NewMethod(InkokerCalendar inkokerCalendar, ZonasComune Zona, DateTime? FechaInicio, DateTime? FechaMax, List<DateTime> DaysOcuped)
+        private async void ConfigurarCalendario(InvokerCalendar invokerCalendar, ZonasComune Zona, DateTime? FechaInicio, DateTime? FechaMax, List<DateTime> DaysOcuped)
         {
-            InvokCalendar = inkokerCalendar;
+            InvokCalendar = invokerCalendar;
             DateTime fechaI = new DateTime();
             DateTime fechaFi = new DateTime();
             switch (InvokCalendar)
             {
-                case InkokerCalendar.Fechainicio:
+                case InvokerCalendar.Fechainicio:
                     // Starting one day back lets today stay selectable whatever the time of day;
                     // the restricted-day scan runs from here to one year ahead.
                     fechaI = DateTime.Now.AddDays(-1);
@@ -51,7 +51,7 @@ namespace Velvozo.Activities
                     CelandarView.MaxDate = DateTime.Now.AddYears(1);
                     CelandarView.MinDate = DateTime.Now.AddDays(-1);
                     break;
-                case InkokerCalendar.FechaFin:
+                case InvokerCalendar.FechaFin:
                     // FechaInicio must have a value here, or .Value throws. The restricted-day scan
                     // runs from the start through the last selectable day.
                     fechaI = FechaInicio.Value;
@@ -102,13 +102,13 @@ namespace Velvozo.Activities
                 // DiasRestriccion holds comma-separated DayOfWeek numbers, Sunday 0 to Saturday 6,
                 // e.g. "0,6" greys weekends. Entries must match exactly, so spaces after commas
                 // stop a match.
-                string[] diasrestricnion = Zona.DiasRestriccion.Split(',');
+                string[] diasRestriccion = Zona.DiasRestriccion.Split(',');
 
                 do
                 {
 
                     var DayOfWeek = ((int)fechaI.DayOfWeek);
-                    var dias = diasrestricnion.FirstOrDefault(p => p == DayOfWeek.ToString());
+                    var dias = diasRestriccion.FirstOrDefault(p => p == DayOfWeek.ToString());
 
                     if (dias != null)
                     {
@@ -155,17 +155,16 @@ namespace Velvozo.Activities
         {
 
 
-            var selectedDates = CelandarView.SelectedDates;
 
             switch (InvokCalendar)
             {
-                case InkokerCalendar.Fechainicio:
+                case InvokerCalendar.Fechainicio:
                     // The picked date goes back through the ZonasComunes singleton, and the popup
                     // then closes on every click.
                     ZonasComunes.Instance.SelectFechaInicio(e.DateTime);
 
                     break;
-                case InkokerCalendar.FechaFin:
+                case InvokerCalendar.FechaFin:
                     ZonasComunes.Instance.SelectFechaFin(e.DateTime);
                     break;
                 default:

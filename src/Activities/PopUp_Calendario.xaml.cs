@@ -18,17 +18,17 @@ namespace Velvozo.Activities
         /// Chooses which date the calendar picks, and so its range and which screen method gets the
         /// click.
         /// </summary>
-        InkokerCalendar InvokCalendar;
+        InvokerCalendar InvokCalendar;
 
         /// <summary>
         /// Open Calendarion Days
         /// </summary>
-        /// <param name="inkokerCalendar"></param>
-        public PopUp_Calendario(InkokerCalendar inkokerCalendar, Models.ZonasComune Zona,DateTime? FechaInicio)
+        /// <param name="invokerCalendar"></param>
+        public PopUp_Calendario(InvokerCalendar invokerCalendar, Models.ZonasComune Zona,DateTime? FechaInicio)
         {
             InitializeComponent();
 
-            InvokCalendar = inkokerCalendar;
+            InvokCalendar = invokerCalendar;
             // Restricted weekdays arrive as comma-separated numbers, matched to DayOfWeek values,
             // so Sunday is 0 and Monday is 1.
             string[] array;
@@ -37,7 +37,7 @@ namespace Velvozo.Activities
 
             switch (InvokCalendar)
             {
-                case InkokerCalendar.Fechainicio:
+                case InvokerCalendar.Fechainicio:
 
                     // Start picking spans from one day before now to thirty days ahead; the same
                     // bounds drive the greying loop.
@@ -48,7 +48,7 @@ namespace Velvozo.Activities
 
                     break;
 
-                case InkokerCalendar.FechaFin:
+                case InvokerCalendar.FechaFin:
 
                     // End picking begins at the chosen start, so FechaInicio must have a value
                     // here or Value throws.
@@ -106,7 +106,7 @@ namespace Velvozo.Activities
         {
             switch (InvokCalendar)
             {
-                case InkokerCalendar.Fechainicio:
+                case InvokerCalendar.Fechainicio:
 
                     // Hands the date back to the reservation screen's shared instance, then closes
                     // this modal.
@@ -115,7 +115,7 @@ namespace Velvozo.Activities
                     await Navigation.PopModalAsync();
                     break;
 
-                case InkokerCalendar.FechaFin:
+                case InvokerCalendar.FechaFin:
 
                     ZonasComunes.Instance.SelectFechaFin(e.DateTime);
 

@@ -281,7 +281,7 @@ namespace Velvozo.Activities
                 // Occupations marked AllDate are collapsed to distinct calendar days, and those
                 // days are passed to the calendar as fully booked.
                 List<DateTime> FechasOcupadas = OcupacionZona.Where(p => p.AllDate == true).GroupBy(p => p.Fecha.Date).Select(p => p.Key).ToList();
-                PopUpCalendarioV2 popUpCalendario = new PopUpCalendarioV2(InkokerCalendar.Fechainicio, ZonaComunSelected, null, null,FechasOcupadas);
+                PopUpCalendarioV2 popUpCalendario = new PopUpCalendarioV2(InvokerCalendar.Fechainicio, ZonaComunSelected, null, null,FechasOcupadas);
                 await Navigation.PushPopupAsync(popUpCalendario);
                 await Navigation.RemovePopupPageAsync(loadingPage);
             }
@@ -406,7 +406,7 @@ namespace Velvozo.Activities
                     }
                 }
 
-                PopUpCalendarioV2 popUpCalendario = new PopUpCalendarioV2(InkokerCalendar.FechaFin, ZonaComunSelected, NewReserva.FechaInicio, NextTimeOcupated, FechasOcupadas);
+                PopUpCalendarioV2 popUpCalendario = new PopUpCalendarioV2(InvokerCalendar.FechaFin, ZonaComunSelected, NewReserva.FechaInicio, NextTimeOcupated, FechasOcupadas);
                 await Navigation.PushPopupAsync(popUpCalendario);
                 await Navigation.RemovePopupPageAsync(loadingPage);
             }

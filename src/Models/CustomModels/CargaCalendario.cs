@@ -9,6 +9,6 @@ namespace Velvozo.Models.CustomModels
         public DateTime FechaInicioCalendario { get; set; }
         public DateTime FechaFinCalendario { get; set; }
         public List<HorasAlquiler> HorasParaAlquiler { get; set; }
-        public InkokerCalendar Invoker { get; set; }
+        public InvokerCalendar Invoker { get; set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace Velvozo.Models.Enums
 {
-    public enum InkokerCalendar
+    public enum InvokerCalendar
     {
         Fechainicio,
         FechaFin
