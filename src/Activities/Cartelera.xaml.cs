@@ -87,7 +87,7 @@ namespace Velvozo.Activities
                 if (checkInternet)
                 {
                     await Navigation.PushPopupAsync(loadingPage, true);
-                    CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnucncios();
+                    CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnuncios();
                     CategoriaAnuncios.Add(new CategoriaAnuncios()
                     {
                         Id = 0,
@@ -138,7 +138,7 @@ namespace Velvozo.Activities
                 {
                     TxtCategorias.Text = Categoria.Nombre;
                     await Navigation.PushPopupAsync(loadingPage, true);
-                    var Publicaciones = await DataAccess.DataAccess.GetCarteleraCategopria(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, Categoria.Id);
+                    var Publicaciones = await DataAccess.DataAccess.GetCarteleraCategoria(UserDataGlobal.PropiedadSelComplete.Conjunto.Id, Categoria.Id);
                     LvItems.ItemsSource = Publicaciones;
                     await Navigation.RemovePopupPageAsync(loadingPage, true);
                 }

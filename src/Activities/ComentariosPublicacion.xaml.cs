@@ -16,7 +16,7 @@ namespace Velvozo.Activities
     public partial class ComentariosPublicacion : ContentPage
     {
         AnuncioCategoria PubSelected;
-        List<AnuncioComentario> Coemntarios;
+        List<AnuncioComentario> Comentarios;
         PopUp_Loading loadingPage = new PopUp_Loading();
         /// <summary>
         /// pubSelected supplies the Id used to load and post comments.
@@ -78,15 +78,15 @@ namespace Velvozo.Activities
             try
             {
                 await Navigation.PushPopupAsync(loadingPage, true);
-                Coemntarios = await DataAccess.DataAccess.GetComentariosAnuncio(PubSelected.Id);
+                Comentarios = await DataAccess.DataAccess.GetComentariosAnuncio(PubSelected.Id);
                 // The last comment gets visibleMarginLast so its row shows the blank BoxView, keeping
                 // it clear of the message bar that covers the bottom 9% of the list. An empty list
                 // gets no flag.
-                if(Coemntarios.LastOrDefault() != null)
+                if(Comentarios.LastOrDefault() != null)
                 {
-                    Coemntarios.LastOrDefault().visibleMarginLast = true;
+                    Comentarios.LastOrDefault().visibleMarginLast = true;
                 }
-                MyListView.ItemsSource = Coemntarios;
+                MyListView.ItemsSource = Comentarios;
                 await Navigation.RemovePopupPageAsync(loadingPage, true);
             }
             catch (Exception)

@@ -140,7 +140,7 @@ namespace Velvozo.Activities
                     // The loading popup is shown only around the fetch. If the fetch throws, it is
                     // removed before the retry alert.
                     await Navigation.PushPopupAsync(loadingPage);
-                    CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnucncios();
+                    CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnuncios();
                     await Navigation.RemovePopupPageAsync(loadingPage);
                 }
                 else

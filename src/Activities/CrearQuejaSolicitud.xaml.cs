@@ -308,7 +308,7 @@ namespace Velvozo.Activities
         /// Receives the list from the image page and replaces the current one; the label shows the
         /// count.
         /// </summary>
-        public void ImagnesSeleccionadas(List<MediaFile> Imagenes)
+        public void ImagenesSeleccionadas(List<MediaFile> Imagenes)
         {
             ImgSelected = Imagenes;
             TxtAgregarImagen.Text = "Agregar imagen (" + ImgSelected.Count + ")";

@@ -45,8 +45,8 @@ namespace Velvozo.Activities
                 // The loading popup is removed before the vote popup opens, so the two are never
                 // stacked.
                 await Navigation.RemovePopupPageAsync(loadingPage);
-                var test = new PopUp_Voto_Encuesta(Encuesta);
-                await Navigation.PushPopupAsync(test);
+                var popUpVoto = new PopUp_Voto_Encuesta(Encuesta);
+                await Navigation.PushPopupAsync(popUpVoto);
             }
             else
             {

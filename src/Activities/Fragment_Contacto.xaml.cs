@@ -13,17 +13,17 @@ namespace Velvozo.Activities
         {
             InitializeComponent();
             // Labels have no click event, so taps are attached through gesture recognizers.
-            var tap1 = new TapGestureRecognizer();
-            TxtUrl.GestureRecognizers.Add(tap1);
-            tap1.Tapped += TapGestureRecognizerUrl_Tapped;
+            var tapUrl = new TapGestureRecognizer();
+            TxtUrl.GestureRecognizers.Add(tapUrl);
+            tapUrl.Tapped += TapGestureRecognizerUrl_Tapped;
 
-            var tap3 = new TapGestureRecognizer();
-            var tap4 = new TapGestureRecognizer();
-            TxtEmail.GestureRecognizers.Add(tap3);
-            TxtTelefono.GestureRecognizers.Add(tap4);
+            var tapEmail = new TapGestureRecognizer();
+            var tapTelefono = new TapGestureRecognizer();
+            TxtEmail.GestureRecognizers.Add(tapEmail);
+            TxtTelefono.GestureRecognizers.Add(tapTelefono);
 
-            tap3.Tapped += TapGestureRecognizerEmail_Tapped;
-            tap4.Tapped += TapGestureRecognizerTelefono_Tapped;
+            tapEmail.Tapped += TapGestureRecognizerEmail_Tapped;
+            tapTelefono.Tapped += TapGestureRecognizerTelefono_Tapped;
 
             // The version label shows whatever the platform's IPackageName implementation returns;
             // if no implementation is registered for the platform, Get returns null and this line

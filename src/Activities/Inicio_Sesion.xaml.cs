@@ -44,7 +44,7 @@ namespace Velvozo.Activities
         {
             if (!string.IsNullOrEmpty(EdTxtContrasenia.Text))
             {
-                Usuario IncicioSesionUusuario = new Usuario()
+                Usuario InicioSesionUsuario = new Usuario()
                 {
                     Email = EdTxtEmail.Text,
                     Contrasenia = Velvozo.Helpers.Encryptor.MD5Hash(EdTxtContrasenia.Text),
@@ -52,7 +52,7 @@ namespace Velvozo.Activities
 
                 Validacion_InicioSesion validationRules = new Validacion_InicioSesion();
 
-                ValidationResult result = validationRules.Validate(IncicioSesionUusuario);
+                ValidationResult result = validationRules.Validate(InicioSesionUsuario);
 
                 if (result.IsValid)
                 {
@@ -63,15 +63,15 @@ namespace Velvozo.Activities
                         if (await DataAccess.DataAccess.CheckForInternetConnection())
                         {
 
-                            Usuario ifUsuarioErrorConexion = await DataAccess.DataAccess.InicioSesion(IncicioSesionUusuario);
+                            Usuario UsuarioSesion = await DataAccess.DataAccess.InicioSesion(InicioSesionUsuario);
 
-                            if (ifUsuarioErrorConexion != null)
+                            if (UsuarioSesion != null)
                             {
-                                if (ifUsuarioErrorConexion.Id != 0)
+                                if (UsuarioSesion.Id != 0)
                                 {
-                                    Application.Current.Properties["DataUser"] = JsonConvert.SerializeObject(ifUsuarioErrorConexion);
+                                    Application.Current.Properties["DataUser"] = JsonConvert.SerializeObject(UsuarioSesion);
 
-                                    UserDataGlobal.Localusuario = ifUsuarioErrorConexion;
+                                    UserDataGlobal.Localusuario = UsuarioSesion;
 
                                     DependencyService.Get<IRegistrationHubNotification>().HubNotification(UserDataGlobal.Localusuario.Email);
 

@@ -70,8 +70,8 @@ namespace Velvozo.Activities
             if (e.Item == null)
                 return;
 
-            var tuple = (ArchivosConjunto)e.Item;
-            Device.OpenUri(new System.Uri(tuple.UrlArchivo));
+            var archivo = (ArchivosConjunto)e.Item;
+            Device.OpenUri(new System.Uri(archivo.UrlArchivo));
 
             // Don't retain selections.
             ((ListView)sender).SelectedItem = null;

@@ -10,14 +10,14 @@ namespace Velvozo.Activities
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Principal : TabbedPage
     {
-        public static Principal HomeCS;
+        public static Principal Instance;
         Models.CustomModels.PropiedadComplete Propiedad;
 
         public Principal(long IdPropiedad)
         {
             InitializeComponent();
             // Static handle to the latest instance; each new Principal replaces it.
-            HomeCS = this;
+            Instance = this;
             this.Children.Add(new Fragment_Home { Title = "Home", Icon = Device.RuntimePlatform == Device.iOS ? "homeHome.png" : "" });
             this.Children.Add(new Fragment_Perfil { Title = "Perfil", Icon = Device.RuntimePlatform == Device.iOS ? "homeprofile.png" : "" });
             this.Children.Add(new Fragment_Contacto { Title = "Contacto", Icon = Device.RuntimePlatform == Device.iOS ? "homeInfo.png" : "" });

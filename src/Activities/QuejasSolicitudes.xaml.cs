@@ -20,10 +20,10 @@ namespace Velvozo.Activities
             // Instance lets other pages reach this page, and the most recently constructed one
             // replaces any earlier one.
             Instance = this;
-            ToolbarItem Reservas = new ToolbarItem();
-            Reservas.Icon = "ic_add_white.png";
-            Reservas.Command = new Command(IconTab);
-            ToolbarItems.Add(Reservas);
+            ToolbarItem CrearQuejaItem = new ToolbarItem();
+            CrearQuejaItem.Icon = "ic_add_white.png";
+            CrearQuejaItem.Command = new Command(IconTab);
+            ToolbarItems.Add(CrearQuejaItem);
         }
 
         public async void PopUpCreacionDeQueja(QuejasSolicitude QuejasSolicitudes)

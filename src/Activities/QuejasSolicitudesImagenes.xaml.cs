@@ -67,7 +67,7 @@ namespace Velvozo.Activities
 
         private async void BtnListo_Clicked(object sender, EventArgs e)
         {
-            CrearQuejaSolicitud.Instance.ImagnesSeleccionadas(Imagenes.ToList());
+            CrearQuejaSolicitud.Instance.ImagenesSeleccionadas(Imagenes.ToList());
             await Navigation.PopModalAsync();
         }
     }

@@ -51,9 +51,9 @@ namespace Velvozo.Activities
             LblZona.GestureRecognizers.Add(TapZona);
             TapZona.Tapped += (e, p) => BtnSelectZona_Clicked();
 
-            var TapFechaInico = new TapGestureRecognizer();
-            LblFechaInicio.GestureRecognizers.Add(TapFechaInico);
-            TapFechaInico.Tapped += (e, p) => BtnFechaInicio_Clicked();
+            var TapFechaInicio = new TapGestureRecognizer();
+            LblFechaInicio.GestureRecognizers.Add(TapFechaInicio);
+            TapFechaInicio.Tapped += (e, p) => BtnFechaInicio_Clicked();
 
             var TapHoraInicio = new TapGestureRecognizer();
             LblHoraInicio.GestureRecognizers.Add(TapHoraInicio);
@@ -102,17 +102,17 @@ namespace Velvozo.Activities
 
             
 
-                var CrateReserva = await DataAccess.DataAccess.CreateReserva(NewReserva);
+                var ReservaCreada = await DataAccess.DataAccess.CreateReserva(NewReserva);
 
                 // An Id of 0 in the response is treated as a booking that was not created, and the
                 // page then stays open with no message.
-                if(CrateReserva.Id != 0)
+                if(ReservaCreada.Id != 0)
                 {
                    
                     // The page is popped first, and then the home fragment shows the created
                     // booking.
                     Navigation.PopAsync();
-                    Fragment_Home.Instance.PopUpReserva(CrateReserva);
+                    Fragment_Home.Instance.PopUpReserva(ReservaCreada);
                 }
 
             }

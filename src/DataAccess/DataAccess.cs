@@ -72,7 +72,7 @@ namespace Velvozo.DataAccess
         {
             return await GetData<List<AnuncioCategoria>>(string.Format("App/GetCartelera?IdConjunto={0}", IdConjunto));
         }
-        public static async Task<List<AnuncioCategoria>> GetCarteleraCategopria(long IdConjunto,long IdCategoria)
+        public static async Task<List<AnuncioCategoria>> GetCarteleraCategoria(long IdConjunto,long IdCategoria)
         {
             return await GetData<List<AnuncioCategoria>>(string.Format("App/GetCarteleraCategopria?IdConjunto={0}&IdCategoria={1}", IdConjunto, IdCategoria));
         }
@@ -116,7 +116,7 @@ namespace Velvozo.DataAccess
             return await PostData<bool>(Usuario.ToJson(), "App/EditPerfilUsuario");
         }
 
-        public static async Task<List<CategoriaAnuncios>> GetCategoriasAnucncios()
+        public static async Task<List<CategoriaAnuncios>> GetCategoriasAnuncios()
         {
             return await GetData<List<CategoriaAnuncios>>("App/GetCategoriasAnucncios");
         }

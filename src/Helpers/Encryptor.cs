@@ -8,9 +8,9 @@ namespace Velvozo.Helpers
     {
         public static String MD5Hash(String text)
         {
-            MD5CryptoServiceProvider x = new MD5CryptoServiceProvider();
-            x.ComputeHash(Encoding.ASCII.GetBytes(text));
-            byte[] bytes = x.Hash;
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            md5.ComputeHash(Encoding.ASCII.GetBytes(text));
+            byte[] bytes = md5.Hash;
             StringBuilder stringBuilder = new StringBuilder();
             foreach (byte b in bytes){
                 stringBuilder.Append(b.ToString("x2"));
