@@ -83,8 +83,7 @@ namespace Velvozo.Activities
         {
             try
             {
-                var checkInternet = await DataAccess.DataAccess.CheckForInternetConnection();
-                if (checkInternet)
+                if (await DataAccess.DataAccess.CheckForInternetConnection())
                 {
                     await Navigation.PushPopupAsync(loadingPage, true);
                     CategoriaAnuncios = await DataAccess.DataAccess.GetCategoriasAnuncios();

@@ -186,7 +186,7 @@ namespace Velvozo.Activities
                 string errors = string.Empty;
                 if (string.IsNullOrEmpty(Titulo.Text))
                 {
-                    Success = false; ;
+                    Success = false;
                     errors += "- Es Necesario un titulo" + "\n";
                 }
                 if (string.IsNullOrEmpty(Descripcion.Text))
@@ -202,9 +202,6 @@ namespace Velvozo.Activities
               
                 if (Success)
                 {
-                    // Unit label built from the block name and property name; the same text is
-                    // written to BloqueApto.
-                    string nombrepro = UserDataGlobal.PropiedadSelComplete.BloqueCasa.Nombre + " " + UserDataGlobal.PropiedadSelComplete.Propiedad.NombrePropiedad;
                     Anuncio NewAnuncio = new Anuncio()
                     {
                         Titulo = Titulo.Text,

@@ -50,13 +50,13 @@ namespace Velvozo.Activities
 
             if (e.SelectedItem != null)
             {
-                var selectedItem = ((Velvozo.Models.Directorio)e.SelectedItem).Telefono;
+                var telefono = ((Velvozo.Models.Directorio)e.SelectedItem).Telefono;
                 var phoneDialer = CrossMessaging.Current.PhoneDialer;
                 // On devices that cannot place calls, a tap does nothing except clear the
                 // selection.
-                if (((Plugin.Messaging.IPhoneCallTask)phoneDialer).CanMakePhoneCall)
+                if (phoneDialer.CanMakePhoneCall)
                 {
-                    ((Plugin.Messaging.IPhoneCallTask)phoneDialer).MakePhoneCall(selectedItem);
+                    phoneDialer.MakePhoneCall(telefono);
                 }
                 // Clearing the selection lets the same entry be tapped again to redial; this
                 // raises ItemSelected once more with null, which the check above ignores.

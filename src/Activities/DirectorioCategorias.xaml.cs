@@ -20,7 +20,7 @@ namespace Velvozo.Activities
         public DirectorioCategorias ()
 		{
 			InitializeComponent ();
-            LvItems.ItemSelected += LvItems_ItemSelected; ;
+            LvItems.ItemSelected += LvItems_ItemSelected;
             GetCategorias();
         }
 

@@ -87,11 +87,9 @@ namespace Velvozo.Activities
             switch (InvokerClass)
             {
                 case InvokerPopUpGeneric.QRTipo:
-                    Tipo ObjTipo = (Tipo)e.Item;
-
                     // Sends the choice to the complaint or request screen through its shared
                     // instance.
-                    CrearQuejaSolicitud.Instance.SelectTipo(ObjTipo);
+                    CrearQuejaSolicitud.Instance.SelectTipo((Tipo)e.Item);
 
                     break;
 

@@ -98,9 +98,7 @@ namespace Velvozo.Activities
             switch (InvokerClass)
             {
                 case InvokerPopUpGeneric.QRTipo:
-                    Tipo ObjTipo = (Tipo)e.Item;
-
-                    CrearQuejaSolicitud.Instance.SelectTipo(ObjTipo);
+                    CrearQuejaSolicitud.Instance.SelectTipo((Tipo)e.Item);
 
                     break;
 

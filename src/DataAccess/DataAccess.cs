@@ -181,7 +181,7 @@ namespace Velvozo.DataAccess
 
             try
             {
-                var urlBase = string.Format(ApiUriObtetoProductos, $"{baseUri}");
+                var urlBase = string.Format(ApiUriObtetoProductos, baseUri);
                 var client = new HttpClient { BaseAddress = new Uri(urlBase) };
                 client.BaseAddress = new Uri(ApiUriObtetoProductos);
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("*/*"));
@@ -189,7 +189,6 @@ namespace Velvozo.DataAccess
                 var response = await client.PostAsync(urlBase, new StringContent(objString, Encoding.UTF8,
                     "application/json"));
 
-                var validUri = response.RequestMessage.RequestUri.ToString().Contains("api");
                 var content = await response.Content.ReadAsStringAsync();
                 switch (response.StatusCode)
                 {
@@ -219,7 +218,7 @@ namespace Velvozo.DataAccess
         {
             try
             {
-                var urlBase = string.Format(ApiUriObtetoProductos, $"{baseUri}");
+                var urlBase = string.Format(ApiUriObtetoProductos, baseUri);
                 var client = new HttpClient { BaseAddress = new Uri(urlBase) };
                 var response = await client.GetAsync(urlBase);
                 var validUri = response.RequestMessage.RequestUri.ToString().Contains("api");
@@ -265,7 +264,7 @@ namespace Velvozo.DataAccess
                     Name = "file",
                     FileName = Guid.NewGuid() + ".jpg"
                 };
-                var urlBase = string.Format(ApiUriObtetoProductos, $"{baseUri}");
+                var urlBase = string.Format(ApiUriObtetoProductos, baseUri);
                 var client = new HttpClient { BaseAddress = new Uri(urlBase) };
                 var multipartContent = new MultipartFormDataContent();
                 multipartContent.Add(file);
