@@ -21,7 +21,7 @@ namespace Velvozo.Activities
 		public Inicio_Sesion()
 		{
 			InitializeComponent();
-            this.BtnRegister.Clicked += IniciarSesion_Click;
+            this.BtnIniciarSesion.Clicked += IniciarSesion_Click;
             this.BtnOlvido.Clicked += BtnOlvido_Clicked;
 
             var TapGestureRecognizerTC = new TapGestureRecognizer();

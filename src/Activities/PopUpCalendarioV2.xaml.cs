@@ -48,47 +48,47 @@ namespace Velvozo.Activities
                     // the restricted-day scan runs from here to one year ahead.
                     fechaI = DateTime.Now.AddDays(-1);
                     fechaFi = DateTime.Now.AddYears(1);
-                    CelandarView.MaxDate = DateTime.Now.AddYears(1);
-                    CelandarView.MinDate = DateTime.Now.AddDays(-1);
+                    CalendarView.MaxDate = DateTime.Now.AddYears(1);
+                    CalendarView.MinDate = DateTime.Now.AddDays(-1);
                     break;
                 case InvokerCalendar.FechaFin:
                     // FechaInicio must have a value here, or .Value throws. The restricted-day scan
                     // runs from the start through the last selectable day.
                     fechaI = FechaInicio.Value;
-                    CelandarView.MinDate = FechaInicio.Value.Date;
+                    CalendarView.MinDate = FechaInicio.Value.Date;
 
                     if (Zona.HoraCierre != null)
                     {
                         if (Zona.TiempoMaximoAlq != null)
                         {
-                            CelandarView.MaxDate = FechaInicio.Value;
+                            CalendarView.MaxDate = FechaInicio.Value;
                         }
                         else if (FechaMax != null)
                         {
-                            CelandarView.MaxDate = FechaMax.Value.Date;
+                            CalendarView.MaxDate = FechaMax.Value.Date;
                         }
                         else
                         {
-                            CelandarView.MaxDate = DateTime.Now.AddYears(1);
+                            CalendarView.MaxDate = DateTime.Now.AddYears(1);
                         }
                     }
                     else if (FechaMax != null)
                     {
-                        CelandarView.MaxDate = FechaMax.Value.Date;
+                        CalendarView.MaxDate = FechaMax.Value.Date;
                     }
                     else if (Zona.TiempoMaximoAlq != null)
                     {
                         // TiempoMaximoAlq counts hours, so 48 from a start at 10:00 gives a max
                         // two days later at 10:00.
-                        CelandarView.MaxDate = fechaI.AddHours(Zona.TiempoMaximoAlq.Value);
+                        CalendarView.MaxDate = fechaI.AddHours(Zona.TiempoMaximoAlq.Value);
 
                     }
                     else
                     {
-                        CelandarView.MaxDate = DateTime.Now.AddYears(1);
+                        CalendarView.MaxDate = DateTime.Now.AddYears(1);
 
                     }
-                    fechaFi = CelandarView.MaxDate.Value.Date.AddDays(1);
+                    fechaFi = CalendarView.MaxDate.Value.Date.AddDays(1);
 
                     break;
                 default:
@@ -129,20 +129,20 @@ namespace Velvozo.Activities
 
             }
 
-            CelandarView.DateClicked += CelandarView_DateClicked;
-            CelandarView.MultiSelectDates = false;
-            CelandarView.DisableAllDates = false;
-            CelandarView.ShowNumOfMonths = 1;
-            CelandarView.EnableTitleMonthYearView = true;
-            CelandarView.StartDay = System.DayOfWeek.Monday;
-            CelandarView.SpecialDates = days;
-            CelandarView.SelectedDate = DateTime.Now;
+            CalendarView.DateClicked += CalendarView_DateClicked;
+            CalendarView.MultiSelectDates = false;
+            CalendarView.DisableAllDates = false;
+            CalendarView.ShowNumOfMonths = 1;
+            CalendarView.EnableTitleMonthYearView = true;
+            CalendarView.StartDay = System.DayOfWeek.Monday;
+            CalendarView.SpecialDates = days;
+            CalendarView.SelectedDate = DateTime.Now;
 
             AnimationView.IsVisible = true;
-            CelandarView.IsVisible = false;
+            CalendarView.IsVisible = false;
             // The animation covers the calendar for a fixed seven seconds, whatever the load time.
             await Task.Delay(7000);
-            CelandarView.IsVisible = true;
+            CalendarView.IsVisible = true;
             AnimationView.IsVisible = false;
         }
 
@@ -151,7 +151,7 @@ namespace Velvozo.Activities
             await Navigation.PopPopupAsync(true);
         }
 
-        private async void CelandarView_DateClicked(object sender, DateTimeEventArgs e)
+        private async void CalendarView_DateClicked(object sender, DateTimeEventArgs e)
         {
 
 

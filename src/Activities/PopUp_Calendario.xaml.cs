@@ -21,7 +21,7 @@ namespace Velvozo.Activities
         InvokerCalendar InvokCalendar;
 
         /// <summary>
-        /// Open Calendarion Days
+        /// Opens the calendar for picking a day
         /// </summary>
         /// <param name="invokerCalendar"></param>
         public PopUp_Calendario(InvokerCalendar invokerCalendar, Models.ZonasComune Zona,DateTime? FechaInicio)
@@ -43,8 +43,8 @@ namespace Velvozo.Activities
                     // bounds drive the greying loop.
                     StartDate = DateTime.Now.AddDays(-1);
                     EndDate = DateTime.Now.AddDays(30);
-                    CelandarView.MaxDate = DateTime.Now.AddDays(30);
-                    CelandarView.MinDate = DateTime.Now.AddDays(-1);
+                    CalendarView.MaxDate = DateTime.Now.AddDays(30);
+                    CalendarView.MinDate = DateTime.Now.AddDays(-1);
 
                     break;
 
@@ -54,8 +54,8 @@ namespace Velvozo.Activities
                     // here or Value throws.
                     StartDate = FechaInicio.Value;
                     EndDate = DateTime.Now.AddDays(30);
-                    CelandarView.MinDate = FechaInicio.Value;
-                    CelandarView.MaxDate = DateTime.Now.AddDays(30);
+                    CalendarView.MinDate = FechaInicio.Value;
+                    CalendarView.MaxDate = DateTime.Now.AddDays(30);
 
                     break;
             }
@@ -88,13 +88,13 @@ namespace Velvozo.Activities
             }
 
             // Set CalendarObject
-            CelandarView.DateClicked += CelandarView_DateClicked;
-            CelandarView.MultiSelectDates = false;
-            CelandarView.DisableAllDates = false;
-            CelandarView.ShowNumOfMonths = 1;
-            CelandarView.EnableTitleMonthYearView = true;
-            CelandarView.StartDay = DayOfWeek.Monday;
-            CelandarView.SpecialDates = ListSpecialDates;
+            CalendarView.DateClicked += CalendarView_DateClicked;
+            CalendarView.MultiSelectDates = false;
+            CalendarView.DisableAllDates = false;
+            CalendarView.ShowNumOfMonths = 1;
+            CalendarView.EnableTitleMonthYearView = true;
+            CalendarView.StartDay = DayOfWeek.Monday;
+            CalendarView.SpecialDates = ListSpecialDates;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Velvozo.Activities
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private async void CelandarView_DateClicked(object sender, DateTimeEventArgs e)
+        private async void CalendarView_DateClicked(object sender, DateTimeEventArgs e)
         {
             switch (InvokCalendar)
             {
